@@ -1,0 +1,8 @@
+namespace MiroLor.JalreRa.MapMaker
+{
+	//-----------------------------------------------------------------
+
+	public class ContextView_MapMaker : ContextView_Common
+	{
+	}
+}

@@ -1,0 +1,60 @@
+using UnityEngine;
+using GameSparks.Core;
+using GameSparks.Api.Requests;
+using GameSparks.Api.Responses;
+
+namespace MiroLor
+{
+	public class ServiceCloud_Fake : ServiceCloud<ServiceCloud_Fake>
+	{
+		public ServiceCloud_Fake () : base ()
+		{
+		}
+
+		public override void Authentication ()
+		{
+			base.Authentication ();
+			
+			if (GS.Available && !GS.Authenticated)
+			{
+				// Same sign-in and pref-sync flow as the Amazon backend.
+				new DeviceAuthenticationRequest ().Send ((AR) =>
+				{
+					if (AR.HasErrors)
+					{
+						ShadowDebug.Log (cloudType + "::SteamConnectRequest: Fail");
+					}
+					else
+					{
+						ShadowDebug.Log (cloudType + "::SteamConnectRequest: Done");
+
+						Cloud.authDone.value = 1;
+
+						// New player: local prefs are uploaded only if a sync was pending.
+						if (AR.NewPlayer == true)
+						{
+							if (1 == Cloud.authWait.value)
+							{
+								Cloud.PutPlayerPrefs ();
+							}
+						}
+						else
+						{
+							if (1 == Cloud.authWait.value)
+							{
+								Cloud.UniPlayerPrefs ();
+							}
+							else
+							{
+								Cloud.GetPlayerPrefs ();
+							}
+						}
+
+						// Cleared only on success, so a failed attempt keeps the pending sync.
+						Cloud.authWait.value = 0;
+					}
+				});
+			}
+		}
+	}
+}

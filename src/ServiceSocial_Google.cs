@@ -1,0 +1,20 @@
+using UnityEngine.SocialPlatforms.GameCenter;
+
+
+namespace MiroLor
+{
+	public class ServiceSocial_Google : ServiceSocial<ServiceSocial_Google>
+	{
+		public ServiceSocial_Google () : base ()
+		{
+		}
+
+		/// <summary>
+		/// Overridden with an empty body so no Social sign-in is attempted.
+		/// </summary>
+		public override void Authenticate ()
+		{
+			// Nothing... (not even call the base (which does the wrong thing))
+		}
+	}
+}
