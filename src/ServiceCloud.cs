@@ -78,7 +78,7 @@ namespace MiroLor
 				ShadowDebug.Log (cloudType + "::DefPlayerPrefs: " + ServerIData.onDefPlayerPrefsCounter);
 			}
 
-			Store.RestoreProducts ();
+			MiroLor.Store.RestoreProducts ();
 		}
 
 		public override void PutPlayerPrefs ()

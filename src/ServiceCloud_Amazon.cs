@@ -30,34 +30,34 @@ namespace MiroLor
 						ShadowDebug.Log (cloudType + "::SteamConnectRequest: Done");
 
 						// Marks that this device has signed in to the server at least once.
-						Cloud.authDone.value = 1;
+						MiroLor.Cloud.authDone.value = 1;
 
 						// A new server player has no saved prefs, so local prefs are uploaded only
 						// when a sync is pending.
 						if (AR.NewPlayer == true)
 						{
-							if (1 == Cloud.authWait.value)
+							if (1 == MiroLor.Cloud.authWait.value)
 							{
-								Cloud.PutPlayerPrefs ();
+								MiroLor.Cloud.PutPlayerPrefs ();
 							}
 						}
 						else
 						{
 							// For a known player, a pending sync merges local and server prefs;
 							// otherwise server prefs replace local ones.
-							if (1 == Cloud.authWait.value)
+							if (1 == MiroLor.Cloud.authWait.value)
 							{
-								Cloud.UniPlayerPrefs ();
+								MiroLor.Cloud.UniPlayerPrefs ();
 							}
 							else
 							{
-								Cloud.GetPlayerPrefs ();
+								MiroLor.Cloud.GetPlayerPrefs ();
 							}
 						}
 
 						// Cleared only on success, so a failed sign-in leaves a pending sync for
 						// the next attempt.
-						Cloud.authWait.value = 0;
+						MiroLor.Cloud.authWait.value = 0;
 					}
 				});
 			}

@@ -21,11 +21,11 @@ namespace MiroLor
 				// The Game Center signature fields are filled in only after Social sign-in
 				// succeeds, so the connect request is sent only when Social is already
 				// authenticated.
-				if (Social.isAuthenticated)
+				if (MiroLor.Social.isAuthenticated)
 				{
 					new GameCenterConnectRequest ().
-						SetDisplayName (Social.userName).
-						SetExternalPlayerId (Social.userID).
+						SetDisplayName (MiroLor.Social.userName).
+						SetExternalPlayerId (MiroLor.Social.userID).
 						SetPublicKeyUrl (ServiceSocial_Apple.instance.publicKeyUrl).
 						SetSalt (ServiceSocial_Apple.instance.salt).
 						SetSignature (ServiceSocial_Apple.instance.signature).
@@ -47,7 +47,7 @@ namespace MiroLor
 				{
 					// Starts Social sign-in instead; the server connect waits for a later call to
 					// this method.
-					Social.Authenticate ();
+					MiroLor.Social.Authenticate ();
 				}
 			}
 		}

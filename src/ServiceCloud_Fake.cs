@@ -28,30 +28,30 @@ namespace MiroLor
 					{
 						ShadowDebug.Log (cloudType + "::SteamConnectRequest: Done");
 
-						Cloud.authDone.value = 1;
+						MiroLor.Cloud.authDone.value = 1;
 
 						// New player: local prefs are uploaded only if a sync was pending.
 						if (AR.NewPlayer == true)
 						{
-							if (1 == Cloud.authWait.value)
+							if (1 == MiroLor.Cloud.authWait.value)
 							{
-								Cloud.PutPlayerPrefs ();
+								MiroLor.Cloud.PutPlayerPrefs ();
 							}
 						}
 						else
 						{
-							if (1 == Cloud.authWait.value)
+							if (1 == MiroLor.Cloud.authWait.value)
 							{
-								Cloud.UniPlayerPrefs ();
+								MiroLor.Cloud.UniPlayerPrefs ();
 							}
 							else
 							{
-								Cloud.GetPlayerPrefs ();
+								MiroLor.Cloud.GetPlayerPrefs ();
 							}
 						}
 
 						// Cleared only on success, so a failed attempt keeps the pending sync.
-						Cloud.authWait.value = 0;
+						MiroLor.Cloud.authWait.value = 0;
 					}
 				});
 			}

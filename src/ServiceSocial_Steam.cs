@@ -81,7 +81,7 @@ namespace MiroLor
 	    public override void Authenticate()
 		{
             //PARSE ACHIEVEMENTS FROM AWARDS HERE
-            foreach (var award in Awards.valueCollection)
+            foreach (var award in MiroLor.Awards.valueCollection)
             {
                 _achievements.Add(new Achievement_t(award.commonSocialID, award.name, award.descriptionText));
             }

@@ -1,5 +1,4 @@
 using MiroLor.JalreRa;
-using MiroLor.JalreRa.Common;
 using MiroLor.JalreRa.Gameplay;
 using UnityEngine;
 
@@ -69,7 +68,7 @@ namespace MiroLor.BlitzFramework
 				{
 					SwitchLayout.Show(Layout_Name.Gameplay_Field);
 					// The difficulty is set after the layout switch.
-					Gameplay.Gameplay.Level.currDifficulty = ModelItem_Mission.Difficulty.Simple;
+					Gameplay.Level.currDifficulty = ModelItem_Mission.Difficulty.Simple;
 				}
 			}
 		}

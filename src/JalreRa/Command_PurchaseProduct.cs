@@ -1,4 +1,3 @@
-using MiroLor.Plugins.GameSparks;
 using UnityEngine;
 
 namespace MiroLor.JalreRa

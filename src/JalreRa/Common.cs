@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using MiroLor.JalreRa.Enemys;
 using MiroLor.BlitzFramework;
-using MiroLor.Plugins.GameSparks;
 
 namespace MiroLor.JalreRa
 {

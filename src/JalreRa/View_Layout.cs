@@ -1,6 +1,5 @@
 #region
 
-using MiroLor.JalreRa.SystemExtension;
 using UnityEngine;
 
 #endregion

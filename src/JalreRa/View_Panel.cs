@@ -1,7 +1,6 @@
 #region
 
 using System;
-using MiroLor.JalreRa.SystemExtension;
 using UnityEngine;
 
 #endregion

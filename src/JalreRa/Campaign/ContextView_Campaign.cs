@@ -35,7 +35,7 @@ namespace MiroLor.JalreRa.Campaign
         {
             base.OnLaunch();
 
-            Common.SwitchLayout.mainLayout = MiroLor.JalreRa.Campaign.Layout_Name.Campaign_Map;
+            Common.SwitchLayout.mainLayout = Layout_Name.Campaign_Map;
 
             // MaxValue(1) raises the flag to 1 once; a value already above 0 is left alone.
             if (Common.Player.sidEventFirstLaunch.value == 0)
@@ -83,7 +83,7 @@ namespace MiroLor.JalreRa.Campaign
                 Common.Dialogs.mainColor = ShadowPalette.White;
                 Common.Dialogs.iconName = "Button_Stats";
                 Common.Dialogs.onButton = null;
-                Common.Dialogs.nextLayout = MiroLor.JalreRa.Campaign.Layout_Name.Campaign_Map;
+                Common.Dialogs.nextLayout = Layout_Name.Campaign_Map;
                 // The dialog hands over to Campaign_Map through nextLayout, while the navigator is
                 // shown below it.
                 Common.ShowDialog.Dispatch(false, false, true);

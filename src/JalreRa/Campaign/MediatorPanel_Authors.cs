@@ -121,7 +121,7 @@ namespace MiroLor.JalreRa.Campaign
         {
             switch (layout)
             {
-                case MiroLor.JalreRa.Campaign.Layout_Name.Campaign_Authors:
+                case Layout_Name.Campaign_Authors:
                     {
                         view.Show();
                         break;

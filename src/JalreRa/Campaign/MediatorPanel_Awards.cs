@@ -78,7 +78,7 @@ namespace MiroLor.JalreRa.Campaign
         {
             switch (layout)
             {
-                case MiroLor.JalreRa.Campaign.Layout_Name.Campaign_Awards:
+                case Layout_Name.Campaign_Awards:
                     {
                         view.Show();
                         break;

@@ -1,6 +1,5 @@
 #region
 
-using MiroLor.JalreRa.ShadowMVCS;
 
 #endregion
 

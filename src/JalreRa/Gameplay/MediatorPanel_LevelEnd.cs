@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using MiroLor.JalreRa.Common;
 
 namespace MiroLor.JalreRa.Gameplay
 {

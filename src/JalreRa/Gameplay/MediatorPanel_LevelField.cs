@@ -576,8 +576,8 @@ namespace MiroLor.JalreRa.Gameplay
 
                 // Rewards are paid on every victory, including replays, for the difficulty that
                 // was just played.
-                Common.PurchaseProduct.Execute((int)ModelItem_Product.ID.Product_Coins, rewardCoins);
-                Common.PurchaseProduct.Execute((int)ModelItem_Product.ID.Product_Stars, rewardStars);
+                Common.PurchaseProduct.Execute((int)Model_Wallet.Currency.Coins, rewardCoins);
+                Common.PurchaseProduct.Execute((int)Model_Wallet.Currency.Stars, rewardStars);
 
                 // The stored difficulty only ever goes up, so winning on an easier setting keeps
                 // the higher record.

@@ -2,6 +2,7 @@ namespace MiroLor.JalreRa.Gameplay
 {
 	using System.Collections.Generic;
 	using UnityEngine;
+	using static Gameplay;
 
 	/// <summary>
 	/// Battlefield panel: builds the unit and building spritesets from the object atlas, drives

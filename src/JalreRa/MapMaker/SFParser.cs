@@ -1,0 +1,163 @@
+namespace MiroLor.JalreRa.MapMaker
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Globalization;
+	using System.Xml;
+
+	using UnityEngine;
+
+	/// <summary>
+	/// Reader of the old XML level assets. Every element under the root that holds elements is an
+	/// object: its leaf elements are its values, in file order (a name may repeat), and the object
+	/// callback gets it once they are read. A leaf element right under the root is a loose value
+	/// and goes to the value callback. For example:
+	/// <code>
+	/// &lt;Level&gt;
+	///   &lt;BZNodeLevel&gt;
+	///     &lt;Number&gt;0&lt;/Number&gt; &lt;Layer&gt;1&lt;/Layer&gt; &lt;Pos&gt;-320 40&lt;/Pos&gt; &lt;Size&gt;12 12&lt;/Size&gt;
+	///     &lt;Safe&gt;false&lt;/Safe&gt; &lt;Hidden&gt;false&lt;/Hidden&gt; &lt;Edge&gt;1&lt;/Edge&gt; &lt;Edge&gt;2&lt;/Edge&gt;
+	///   &lt;/BZNodeLevel&gt;
+	/// &lt;/Level&gt;
+	/// </code>
+	/// </summary>
+	public class SFParser
+	{
+		public class SFValue
+		{
+			public string Name;
+			public string Value;
+
+			/// <summary>
+			/// A whole number; a fractional text is truncated, anything else gives 0.
+			/// </summary>
+			public int ValueInt32
+			{
+				get
+				{
+					int result;
+					if( int.TryParse( Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result ))
+						return result;
+					return ( int )ValueSingle;
+				}
+			}
+
+			public float ValueSingle
+			{
+				get
+				{
+					float result;
+					if( float.TryParse( Value, NumberStyles.Float, CultureInfo.InvariantCulture, out result ))
+						return result;
+					return 0f;
+				}
+			}
+
+			/// <summary>
+			/// "true", "yes" or a non-zero number (any case) is true.
+			/// </summary>
+			public bool ValueBoolean
+			{
+				get
+				{
+					string text = Value.Trim().ToLowerInvariant();
+					if( text == "true" || text == "yes" )
+						return true;
+					return ValueSingle != 0f;
+				}
+			}
+
+			/// <summary>
+			/// Two numbers split by spaces, commas or semicolons, optionally in brackets: "10 20",
+			/// "10,20", "(10, 20)". A missing number is 0.
+			/// </summary>
+			public Vector2 ValueVector2
+			{
+				get
+				{
+					string[] parts = Value.Trim( ' ', '(', ')', '[', ']' ).Split( new char[] { ' ', ',', ';', '\t' }, StringSplitOptions.RemoveEmptyEntries );
+					float x = 0f;
+					float y = 0f;
+					if( parts.Length > 0 )
+						float.TryParse( parts[ 0 ], NumberStyles.Float, CultureInfo.InvariantCulture, out x );
+					if( parts.Length > 1 )
+						float.TryParse( parts[ 1 ], NumberStyles.Float, CultureInfo.InvariantCulture, out y );
+					return new Vector2( x, y );
+				}
+			}
+		}
+
+		public class SFObject
+		{
+			public string Name;
+			public List< SFValue > ValueList = new List< SFValue >();
+		}
+
+		//---------------------------------
+
+		public void LoadXML( string xml, Action< SFObject > onObject, Action< SFValue > onValue )
+		{
+			XmlDocument document = new XmlDocument();
+			document.LoadXml( xml );
+
+			foreach( XmlNode node in document.DocumentElement.ChildNodes )
+			{
+				XmlElement element = node as XmlElement;
+				if( element == null )
+					continue;
+
+				if( IsLeaf( element ))
+				{
+					if( onValue != null )
+						onValue( ToValue( element ));
+				}
+				else
+				{
+					ReadObject( element, onObject );
+				}
+			}
+		}
+
+		//---------------------------------
+
+		private void ReadObject( XmlElement element, Action< SFObject > onObject )
+		{
+			SFObject obj = new SFObject();
+			obj.Name = element.Name;
+
+			foreach( XmlNode node in element.ChildNodes )
+			{
+				XmlElement child = node as XmlElement;
+				if( child == null )
+					continue;
+
+				// An object inside an object is reported on its own, before its owner.
+				if( IsLeaf( child ))
+					obj.ValueList.Add( ToValue( child ));
+				else
+					ReadObject( child, onObject );
+			}
+
+			if( onObject != null )
+				onObject( obj );
+		}
+
+		private static bool IsLeaf( XmlElement element )
+		{
+			foreach( XmlNode node in element.ChildNodes )
+			{
+				if( node is XmlElement )
+					return false;
+			}
+			return true;
+		}
+
+		private static SFValue ToValue( XmlElement element )
+		{
+			SFValue value = new SFValue();
+			value.Name = element.Name;
+			value.Value = element.InnerText.Trim();
+			return value;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace MiroLor.JalreRa
+{
+    /// <summary>
+    /// Base of the toolbars.
+    /// </summary>
+    public class Toolbar : MonoBehaviour
+    {
+    }
+}

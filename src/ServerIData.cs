@@ -1,0 +1,91 @@
+using System;
+using GameSparks.Api.Requests;
+
+namespace MiroLor
+{
+    /// <summary>
+    /// A value kept in the signed prefs under its key (the default when absent) and synced with
+    /// the player's cloud copy; a change raises the owner's onChange. Each field registers with the
+    /// static hooks that the cloud services call: Get loads the cloud values, Put sends the local
+    /// ones, Uni keeps the higher of the two on both sides and Def restores the defaults.
+    /// </summary>
+    public class ServerIData
+    {
+        public static Action onGetPlayerPrefs;
+        public static Action onDefPlayerPrefs;
+        public static Action onPutPlayerPrefs;
+        public static Action onUniPlayerPrefs;
+        public static int onGetPlayerPrefsCounter;
+        public static int onDefPlayerPrefsCounter;
+        public static int onPutPlayerPrefsCounter;
+        public static int onUniPlayerPrefsCounter;
+
+        private readonly Model _owner;
+        private readonly string _key;
+        private readonly int _def;
+        private int _value;
+
+        public ServerIData(Model owner, string key, int def)
+        {
+            _owner = owner;
+            _key = key;
+            _def = def;
+            _value = Util_PlayerPrefsMD5.GetInt(key, def);
+
+            onGetPlayerPrefs += Get; onGetPlayerPrefsCounter++;
+            onDefPlayerPrefs += Def; onDefPlayerPrefsCounter++;
+            onPutPlayerPrefs += Put; onPutPlayerPrefsCounter++;
+            onUniPlayerPrefs += Uni; onUniPlayerPrefsCounter++;
+        }
+
+        public int value
+        {
+            get { return _value; }
+            set { SetValue(value); }
+        }
+
+        public void SetValue(int v)
+        {
+            if (_value == v) return;
+            _value = v;
+            Util_PlayerPrefsMD5.SetInt(_key, v);
+            if (_owner.onChange != null) _owner.onChange();
+        }
+        public void IncValue(int v) { SetValue(_value + v); }
+        public void DecValue(int v) { SetValue(_value - v); }
+        public void MaxValue(int v) { if (v > _value) SetValue(v); }
+
+        private void Get()
+        {
+            Load((cloud) => { if (cloud.HasValue) SetValue(cloud.Value); });
+        }
+
+        private void Def()
+        {
+            SetValue(_def);
+            Put();
+        }
+
+        private void Put()
+        {
+            new LogEventRequest().SetEventKey("PlayerPrefs_Put").SetEventAttribute(_key, _value).Send((AR) => { });
+        }
+
+        private void Uni()
+        {
+            Load((cloud) =>
+            {
+                if (cloud.HasValue) MaxValue(cloud.Value);
+                if (!cloud.HasValue || cloud.Value < _value) Put();
+            });
+        }
+
+        private void Load(Action<int?> done)
+        {
+            new LogEventRequest().SetEventKey("PlayerPrefs_Get").Send((AR) =>
+            {
+                if (!AR.HasErrors) done(AR.ScriptData != null ? AR.ScriptData.GetInt(_key) : null);
+            });
+        }
+    }
+}

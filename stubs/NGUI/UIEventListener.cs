@@ -1,0 +1,40 @@
+// Stand-in for NGUI's UIEventListener (NGUI toolkit, not available here). Get(go) returns the
+// object's listener, adding one. It takes NGUI's messages, sent to its object with SendMessage:
+// OnClick(), OnDoubleClick(), OnPress(bool), OnDragStart(), OnDrag(Vector2), OnDragOver(GameObject),
+// OnDragOut(GameObject), OnDragEnd(), OnKey(KeyCode), and calls its delegates with its gameObject.
+using UnityEngine;
+
+public class UIEventListener : MonoBehaviour
+{
+	public delegate void VoidDelegate (GameObject go);
+	public delegate void BoolDelegate (GameObject go, bool state);
+	public delegate void VectorDelegate (GameObject go, Vector2 delta);
+	public delegate void KeyCodeDelegate (GameObject go, KeyCode key);
+
+	public VoidDelegate onClick;
+	public VoidDelegate onDoubleClick;
+	public BoolDelegate onPress;
+	public VoidDelegate onDragStart;
+	public VectorDelegate onDrag;
+	public VoidDelegate onDragOver;
+	public VoidDelegate onDragOut;
+	public VoidDelegate onDragEnd;
+	public KeyCodeDelegate onKey;
+
+	void OnClick () { if (onClick != null) onClick(gameObject); }
+	void OnDoubleClick () { if (onDoubleClick != null) onDoubleClick(gameObject); }
+	void OnPress (bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
+	void OnDragStart () { if (onDragStart != null) onDragStart(gameObject); }
+	void OnDrag (Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
+	void OnDragOver (GameObject go) { if (onDragOver != null) onDragOver(gameObject); }
+	void OnDragOut (GameObject go) { if (onDragOut != null) onDragOut(gameObject); }
+	void OnDragEnd () { if (onDragEnd != null) onDragEnd(gameObject); }
+	void OnKey (KeyCode key) { if (onKey != null) onKey(gameObject, key); }
+
+	static public UIEventListener Get (GameObject go)
+	{
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		if (listener == null) listener = go.AddComponent<UIEventListener>();
+		return listener;
+	}
+}

@@ -1,0 +1,20 @@
+// Stand-in for NGUI's UIPanel (NGUI toolkit, not available here): keeps its alpha and sorting order.
+using UnityEngine;
+
+public class UIPanel : UIRect
+{
+	[SerializeField] protected float mAlpha = 1f;
+	[SerializeField] protected int mSortingOrder = 0;
+
+	public float alpha
+	{
+		get { return mAlpha; }
+		set { mAlpha = Mathf.Clamp01(value); }
+	}
+
+	public int sortingOrder
+	{
+		get { return mSortingOrder; }
+		set { mSortingOrder = value; }
+	}
+}

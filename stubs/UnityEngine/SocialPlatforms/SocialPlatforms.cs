@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine.SocialPlatforms' user and achievement interfaces (Unity engine, not
+// available here): the members the game reads.
+using System;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string userName { get; }
+        string id { get; }
+        Texture2D image { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        bool authenticated { get; }
+        void Authenticate(Action<bool> callback);
+    }
+
+    public interface IAchievement
+    {
+        string id { get; set; }
+        double percentCompleted { get; set; }
+    }
+}
