@@ -36,7 +36,7 @@ namespace Host
 
         static void Campaign()
         {
-            Panel<MiroLor.JalreRa.Campaign.ViewPanel_Navigator>();
+            Panel<MiroLor.JalreRa.Campaign.ViewPanel_Navigator>(v => { v.activeAnytime = true; v.gameObject.AddComponent<AudioSource>(); v.itemWalletCurrencyStars.currency = Model_Wallet.Currency.Stars; });
             Panel<ViewPanel_Map>(v => { Prefab<ItemButton_Mission>(ref v.itemPrefab); v.itemList.AddComponent<UICenterOnChild>(); });
             Panel<ViewPanel_Authors>();
             Panel<ViewPanel_Awards>(v => { Prefab<Item_Award>(ref v.itemPrefab); List(v.itemList); });
@@ -56,12 +56,29 @@ namespace Host
             Panel<ViewPanel_LevelField>(v =>
             {
                 Prefab<Item_Building>(ref v.itemBuildingPrefab);
+                foreach (GameLayer_Weather w in v.GetComponentsInChildren<GameLayer_Weather>(true))
+                    w.gameObject.AddComponent<ParticleSystem>();
+                v.itemWalletCurrencyStars.currency = Model_Wallet.Currency.Stars;
+                v.widgetWarEnergy.buttonBoostArmyArmor.boost = Enum_Boosts.ArmyArmor;
+                v.widgetWarEnergy.buttonBoostArmyPower.boost = Enum_Boosts.ArmyPower;
+                v.widgetWarEnergy.buttonBoostArmySpeed.boost = Enum_Boosts.ArmySpeed;
+                v.widgetWarTrophy.buttonBoostBuildingArmor.boost = Enum_Boosts.BuildingArmor;
+                v.widgetWarTrophy.buttonBoostBuildingPower.boost = Enum_Boosts.BuildingPower;
+                v.widgetWarTrophy.buttonBoostBuildingSpeed.boost = Enum_Boosts.BuildingSpeed;
                 GameObject sfx = Child(v.gameObject, "RootSFX");
                 for (ViewPanel_LevelField.ChannelsSet i = 0; i < ViewPanel_LevelField.ChannelsSet.Count; i++)
                     Child(sfx, "SFX_" + i).AddComponent<AudioSource>();
             });
             Panel<ViewPanel_LevelStart>();
-            Panel<ViewPanel_LevelEnd>();
+            Panel<ViewPanel_LevelEnd>(v =>
+            {
+                foreach (Item_StandingsPlayers standings in new[] { v.itemKilledUnits, v.itemCapturedBuildings })
+                    foreach (UISlider bar in new[] { standings.sliderPlayer1, standings.sliderPlayer2, standings.sliderPlayer3, standings.sliderPlayer4 })
+                    {
+                        UnityEngine.Object.DestroyImmediate(bar.foregroundWidget.gameObject);
+                        bar.foregroundWidget = Child(bar.gameObject, "foregroundWidget").AddComponent<UISprite>();
+                    }
+            });
             Panel<ViewPanel_Options>();
             Panel<ViewPanel_Notes>(v => Prefab<Item_Note>(ref v.itemPrefab));
             Panel<ViewPanel_LevelTutorial>();
@@ -73,6 +90,7 @@ namespace Host
         {
             Build<Util_MapGenerator>();
             Build<Camera>(g => g.AddComponent<Util_MapCamera>());
+            Panel<ViewPanel_DialogBox>();
             Build<ContextView_MapMaker>();
         }
 

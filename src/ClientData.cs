@@ -6,17 +6,17 @@ namespace MiroLor
     /// </summary>
     public class ClientIData
     {
-        private readonly Model _owner;
-        private readonly string _key;
+        protected readonly Model _owner;
+        protected readonly string _key;
+        private int _value;
 
         public ClientIData(Model owner, string key, int def)
         {
             _owner = owner;
             _key = key;
-            _value = Util_PlayerPrefs.GetInt(key, def);
+            _value = Read(def);
         }
 
-        private int _value;
         public int value
         {
             get { return _value; }
@@ -27,12 +27,15 @@ namespace MiroLor
         {
             if (_value == v) return;
             _value = v;
-            Util_PlayerPrefs.SetInt(_key, v);
+            Write(v);
             if (_owner.onChange != null) _owner.onChange();
         }
         public void IncValue(int v) { SetValue(_value + v); }
         public void DecValue(int v) { SetValue(_value - v); }
         public void MaxValue(int v) { if (v > _value) SetValue(v); }
+
+        protected virtual int Read(int def) { return Util_PlayerPrefs.GetInt(_key, def); }
+        protected virtual void Write(int v) { Util_PlayerPrefs.SetInt(_key, v); }
     }
 
     public class ClientFData

@@ -9,7 +9,7 @@ namespace MiroLor
     /// static hooks that the cloud services call: Get loads the cloud values, Put sends the local
     /// ones, Uni keeps the higher of the two on both sides and Def restores the defaults.
     /// </summary>
-    public class ServerIData
+    public class ServerIData : ClientIData
     {
         public static Action onGetPlayerPrefs;
         public static Action onDefPlayerPrefs;
@@ -20,17 +20,11 @@ namespace MiroLor
         public static int onPutPlayerPrefsCounter;
         public static int onUniPlayerPrefsCounter;
 
-        private readonly Model _owner;
-        private readonly string _key;
         private readonly int _def;
-        private int _value;
 
-        public ServerIData(Model owner, string key, int def)
+        public ServerIData(Model owner, string key, int def) : base(owner, key, def)
         {
-            _owner = owner;
-            _key = key;
             _def = def;
-            _value = Util_PlayerPrefsMD5.GetInt(key, def);
 
             onGetPlayerPrefs += Get; onGetPlayerPrefsCounter++;
             onDefPlayerPrefs += Def; onDefPlayerPrefsCounter++;
@@ -38,22 +32,8 @@ namespace MiroLor
             onUniPlayerPrefs += Uni; onUniPlayerPrefsCounter++;
         }
 
-        public int value
-        {
-            get { return _value; }
-            set { SetValue(value); }
-        }
-
-        public void SetValue(int v)
-        {
-            if (_value == v) return;
-            _value = v;
-            Util_PlayerPrefsMD5.SetInt(_key, v);
-            if (_owner.onChange != null) _owner.onChange();
-        }
-        public void IncValue(int v) { SetValue(_value + v); }
-        public void DecValue(int v) { SetValue(_value - v); }
-        public void MaxValue(int v) { if (v > _value) SetValue(v); }
+        protected override int Read(int def) { return Util_PlayerPrefsMD5.GetInt(_key, def); }
+        protected override void Write(int v) { Util_PlayerPrefsMD5.SetInt(_key, v); }
 
         private void Get()
         {
@@ -68,7 +48,7 @@ namespace MiroLor
 
         private void Put()
         {
-            new LogEventRequest().SetEventKey("PlayerPrefs_Put").SetEventAttribute(_key, _value).Send((AR) => { });
+            new LogEventRequest().SetEventKey("PlayerPrefs_Put").SetEventAttribute(_key, value).Send((AR) => { });
         }
 
         private void Uni()
@@ -76,7 +56,7 @@ namespace MiroLor
             Load((cloud) =>
             {
                 if (cloud.HasValue) MaxValue(cloud.Value);
-                if (!cloud.HasValue || cloud.Value < _value) Put();
+                if (!cloud.HasValue || cloud.Value < value) Put();
             });
         }
 

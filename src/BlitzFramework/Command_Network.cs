@@ -27,7 +27,8 @@ namespace MiroLor.BlitzFramework
 			Init = 0,
 			Sync,
 			Done,
-			ClientReady,
+			// Past the EventType opcodes: the server reads a client's events under MsgType too.
+			ClientReady = 16,
 			BattleStart
 		}
 

@@ -1,7 +1,11 @@
 // Stand-in for the GameSparks server (not rebuilt; the SDK and its cloud service are not available
-// here): a plain in-process server behind the request stand-ins. It holds its players in memory for
-// the life of the process and answers every request through its Send(callback) on the next frame
-// (the queue runs at the start of each frame, from UnityEngine.Player.onFrame).
+// here): a plain in-process server behind the request stand-ins. It answers every request through its
+// Send(callback) on the next frame (the queue runs at the start of each frame, from
+// UnityEngine.Player.onFrame). Its players (accounts, saved data, virtual goods) outlive the game, as
+// a server does: they are kept in a file beside the prefs file ($JALRERA_PREFS, else playerprefs.json
+// beside the binaries), named after it with ".gamesparks.json" for ".json", read at first use and
+// written after each frame that changed them. Who is signed in is the running game's own and is not
+// kept.
 //
 // Players and sign-in:
 //   DeviceAuthenticationRequest  signs in the device player. The device id is kept in PlayerPrefs
@@ -33,10 +37,11 @@
 // the receipt can't be verified here. MatchmakingRequest answers ok and is recorded in
 // MatchmakingRequests (a match on this machine only; see GameSparks.RT for the real-time session).
 //
-// Test hooks: Reset, AddVirtualGood, GetSavedData, MatchmakingRequests.
+// Test hooks: Reset, Restart, AddVirtualGood, GetSavedData, MatchmakingRequests.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 
 namespace GameSparks.Core
 {
@@ -69,6 +74,8 @@ namespace GameSparks.Core
 		static int _userCount;
 		static int _deviceCount;
 		static Account _current;
+		static bool _loaded;
+		static bool _dirty;
 
 		#region test hooks
 
@@ -85,6 +92,26 @@ namespace GameSparks.Core
 			_userCount = 0;
 			_deviceCount = 0;
 			_current = null;
+			_loaded = true;
+			_dirty = false;
+			if (File.Exists(FilePath)) File.Delete(FilePath);
+			GS.ResetState();
+			GameSparks.RT.GameSparksRTUnity.ResetSessions();
+		}
+
+		/// <summary>As a new run of the game on this machine: GS goes back to not available and not
+		/// signed in, pending answers, matchmaking records and real-time sessions are dropped; the
+		/// server's players are read back from its file at first use.</summary>
+		public static void Restart()
+		{
+			if (_dirty) Save();
+			_accounts.Clear();
+			_queue.Clear();
+			_matchmaking.Clear();
+			_userCount = 0;
+			_deviceCount = 0;
+			_current = null;
+			_loaded = false;
 			GS.ResetState();
 			GameSparks.RT.GameSparksRTUnity.ResetSessions();
 		}
@@ -92,17 +119,20 @@ namespace GameSparks.Core
 		/// <summary>Gives a player (the signed-in one when userId is null) count more of a virtual good.</summary>
 		public static void AddVirtualGood(string shortCode, int count = 1, string userId = null)
 		{
+			Load();
 			Account account = userId == null ? _current : _accounts.Find(a => a.UserId == userId);
 			if (account == null) throw new InvalidOperationException("GSLocalServer.AddVirtualGood: no such player");
 			int have;
 			account.VirtualGoods.TryGetValue(shortCode, out have);
 			account.VirtualGoods[shortCode] = have + count;
+			Save();
 		}
 
 		/// <summary>A copy of what a player (the signed-in one when userId is null) keeps in a bucket,
 		/// or null when there is no such player or bucket.</summary>
 		public static GSData GetSavedData(string bucket, string userId = null)
 		{
+			Load();
 			Account account = userId == null ? _current : _accounts.Find(a => a.UserId == userId);
 			Dictionary<string, object> data;
 			if (account == null || !account.Buckets.TryGetValue(bucket, out data)) return null;
@@ -128,6 +158,7 @@ namespace GameSparks.Core
 
 		static void Tick()
 		{
+			Load();
 			GS.Tick();
 
 			var due = new List<Action>(_queue);
@@ -145,7 +176,66 @@ namespace GameSparks.Core
 			{
 				// Should an answer's callback throw, the answers after it still come, next frame.
 				if (next < due.Count) _queue.InsertRange(0, due.GetRange(next, due.Count - next));
+				if (_dirty) Save();
 			}
+		}
+
+		#endregion
+
+		#region the server's file
+
+		static string FilePath
+		{
+			get
+			{
+				string prefs = Environment.GetEnvironmentVariable("JALRERA_PREFS");
+				if (string.IsNullOrEmpty(prefs)) prefs = Path.Combine(AppContext.BaseDirectory, "playerprefs.json");
+				return Path.ChangeExtension(prefs, null) + ".gamesparks.json";
+			}
+		}
+
+		static void Load()
+		{
+			if (_loaded) return;
+			_loaded = true;
+			if (!File.Exists(FilePath)) return;
+			var data = (Dictionary<string, object>)GSJson.Parse(File.ReadAllText(FilePath));
+			_userCount = (int)(double)data["userCount"];
+			_deviceCount = (int)(double)data["deviceCount"];
+			foreach (Dictionary<string, object> a in (List<object>)data["accounts"])
+			{
+				var account = new Account
+				{
+					UserId = (string)a["userId"],
+					DisplayName = (string)a["displayName"],
+					UserName = (string)a["userName"],
+					Password = (string)a["password"],
+					DeviceId = (string)a["deviceId"]
+				};
+				foreach (var bucket in (Dictionary<string, object>)a["buckets"]) account.Buckets[bucket.Key] = (Dictionary<string, object>)bucket.Value;
+				foreach (var good in (Dictionary<string, object>)a["virtualGoods"]) account.VirtualGoods[good.Key] = (int)(double)good.Value;
+				_accounts.Add(account);
+			}
+		}
+
+		static void Save()
+		{
+			_dirty = false;
+			var accounts = new List<object>();
+			foreach (Account account in _accounts)
+			{
+				var goods = new Dictionary<string, object>();
+				foreach (var pair in account.VirtualGoods) goods[pair.Key] = (double)pair.Value;
+				var buckets = new Dictionary<string, object>();
+				foreach (var pair in account.Buckets) buckets[pair.Key] = pair.Value;
+				accounts.Add(new Dictionary<string, object>
+				{
+					{ "userId", account.UserId }, { "displayName", account.DisplayName }, { "userName", account.UserName },
+					{ "password", account.Password }, { "deviceId", account.DeviceId }, { "buckets", buckets }, { "virtualGoods", goods }
+				});
+			}
+			var data = new Dictionary<string, object> { { "userCount", (double)_userCount }, { "deviceCount", (double)_deviceCount }, { "accounts", accounts } };
+			File.WriteAllText(FilePath, GSJson.Serialize(data));
 		}
 
 		#endregion
@@ -188,6 +278,7 @@ namespace GameSparks.Core
 			{
 				deviceId = "device-" + (++_deviceCount).ToString("x8", CultureInfo.InvariantCulture);
 				UnityEngine.PlayerPrefs.SetString(DeviceIdKey, deviceId);
+				_dirty = true;
 			}
 			Account account = _accounts.Find(a => a.DeviceId == deviceId);
 			bool newPlayer = account == null;
@@ -195,6 +286,7 @@ namespace GameSparks.Core
 			{
 				account = new Account { UserId = NewUserId(), DeviceId = deviceId };
 				_accounts.Add(account);
+				_dirty = true;
 			}
 			return SignIn("AuthenticationResponse", account, newPlayer);
 		}
@@ -207,6 +299,7 @@ namespace GameSparks.Core
 			if (_accounts.Exists(a => a.UserName == userName)) return Error(type, "USERNAME", "TAKEN");
 			var account = new Account { UserId = NewUserId(), UserName = userName, Password = password, DisplayName = displayName };
 			_accounts.Add(account);
+			_dirty = true;
 			return SignIn(type, account, true);
 		}
 
@@ -244,6 +337,7 @@ namespace GameSparks.Core
 				case "Set":
 					if (bucket == null) _current.Buckets[bucketName] = bucket = new Dictionary<string, object>();
 					foreach (var pair in sent) bucket[pair.Key] = pair.Value;
+					_dirty = true;
 					break;
 				case "Get":
 					response["scriptData"] = bucket ?? new Dictionary<string, object>();
@@ -253,6 +347,7 @@ namespace GameSparks.Core
 					{
 						if (sent.Count == 0) _current.Buckets.Remove(bucketName);
 						else foreach (string key in sent.Keys) bucket.Remove(key);
+						_dirty = true;
 					}
 					break;
 			}

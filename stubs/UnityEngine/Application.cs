@@ -14,7 +14,7 @@ namespace UnityEngine
         }
 
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
+        public static bool isEditor { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;

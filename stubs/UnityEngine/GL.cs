@@ -11,6 +11,8 @@ namespace UnityEngine
         public static void PushMatrix() { }
         public static void PopMatrix() { }
         public static void LoadOrtho() { }
+        public static void LoadPixelMatrix(float left, float right, float bottom, float top) { }
+        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
         public static void Begin(int mode) { }
         public static void End() { }
         public static void Color(Color c) { }

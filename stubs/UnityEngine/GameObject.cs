@@ -135,12 +135,28 @@ namespace UnityEngine
         public void SendMessage(string methodName) { Player.SendToObject(this, methodName, null, false); }
         public void SendMessage(string methodName, object value) { Player.SendToObject(this, methodName, value, true); }
 
-        /// <summary>The first active object of that name in the loaded scene.</summary>
+        /// <summary>
+        /// The first active object of that name in the loaded scene; a name with '/' is a path
+        /// ("parent/child", a leading '/' for a root object), as in Unity.
+        /// </summary>
         public static GameObject Find(string name)
         {
+            string[] path = name.Split('/');
             foreach (GameObject g in Player.objects)
-                if (g.live && g.name == name) return g;
+                if (g.live && g.OnPath(path)) return g;
             return null;
+        }
+
+        bool OnPath(string[] path)
+        {
+            Transform t = _transform;
+            for (int i = path.Length - 1; i >= 0; i--)
+            {
+                if (i == 0 && path[0] == "") return t is null;
+                if (t is null || t.name != path[i]) return false;
+                t = t.p;
+            }
+            return true;
         }
     }
 }

@@ -9,6 +9,16 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
+        public TextAsset()
+        {
+        }
+
+        // As Unity (2017.1 and later): an asset made from text at run time.
+        public TextAsset(string text)
+        {
+            this.text = text;
+        }
+
         public string text { get; internal set; }
     }
 

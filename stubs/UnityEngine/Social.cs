@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.Social (Unity engine, not available here): no social platform is
-// reachable, so the local user is never signed in. Every request answers at once: Authenticate and
-// ReportProgress answer false, LoadAchievements an empty array; the Show*UI calls do nothing.
+// Stand-in for UnityEngine.Social (Unity engine, not available here): the calls go to Social.Active,
+// as in Unity. By default no social platform is reachable, so the local user is never signed in.
+// Every request answers at once: Authenticate and ReportProgress answer false, LoadAchievements an
+// empty array; the Show*UI calls do nothing. A test may set Active to a platform of its own.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -8,26 +9,59 @@ namespace UnityEngine
 {
     public static class Social
     {
-        private static readonly ILocalUser _localUser = new SignedOutUser();
+        private static ISocialPlatform _active = new LocalPlatform();
 
-        public static ILocalUser localUser { get { return _localUser; } }
+        public static ISocialPlatform Active
+        {
+            get { return _active; }
+            set { _active = value ?? new LocalPlatform(); }
+        }
+
+        public static ILocalUser localUser { get { return Active.localUser; } }
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            if (callback != null) callback(false);
+            Active.ReportProgress(achievementID, progress, callback);
         }
 
         public static void LoadAchievements(Action<IAchievement[]> callback)
         {
-            if (callback != null) callback(new IAchievement[0]);
+            Active.LoadAchievements(callback);
         }
 
         public static void ShowAchievementsUI()
         {
+            Active.ShowAchievementsUI();
         }
 
         public static void ShowLeaderboardUI()
         {
+            Active.ShowLeaderboardUI();
+        }
+
+        private class LocalPlatform : ISocialPlatform
+        {
+            private readonly ILocalUser _localUser = new SignedOutUser();
+
+            public ILocalUser localUser { get { return _localUser; } }
+
+            public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+            {
+                if (callback != null) callback(false);
+            }
+
+            public void LoadAchievements(Action<IAchievement[]> callback)
+            {
+                if (callback != null) callback(new IAchievement[0]);
+            }
+
+            public void ShowAchievementsUI()
+            {
+            }
+
+            public void ShowLeaderboardUI()
+            {
+            }
         }
 
         // Unity's defaults for a user that has not signed in.

@@ -129,16 +129,11 @@ namespace MiroLor.JalreRa.Campaign
         }
 
         /// <summary>
-        /// Escape quits the app from any campaign layout.
+        /// Escape is left to the navigator, whose exit dialog quits on Accept.
         /// </summary>
         protected override void UpdateInput()
         {
             base.UpdateInput();
-
-            if (Input.GetKeyDown(KeyCode.Escape))
-            {
-                Application.Quit();
-            }
         }
 
         /// <summary>

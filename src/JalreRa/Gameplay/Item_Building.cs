@@ -205,13 +205,13 @@ namespace MiroLor.JalreRa.Gameplay
                         case Enum_Skills.BuildingArmor:
                         case Enum_Skills.BuildingPower:
                         case Enum_Skills.BuildingSpeed:
-                        // A timer of exactly zero neither starts nor stops the effect, so it stays
-                        // in whatever state it had.
+                        // The effect plays while time is left and stops once the timer has run
+                        // out (the player resets it to exactly zero).
                         if(player.boostTimers[id]>0 && !fxBoosts[id].isPlaying )
                         {
                             fxBoosts[id].Play();
                         }
-                        if(player.boostTimers[id]<0 && fxBoosts[id].isPlaying )
+                        if(player.boostTimers[id]<=0 && fxBoosts[id].isPlaying )
                         {
                             fxBoosts[id].Stop();
                         }

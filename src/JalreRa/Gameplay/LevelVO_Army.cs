@@ -56,6 +56,7 @@ namespace MiroLor.JalreRa.Gameplay
         {
             _level = level;
             _route = route;
+            this.survivalRate = survivalRate;
             home = _route.Home;
             target = _route.Target;
             position = home.position;

@@ -592,6 +592,7 @@ namespace MiroLor.JalreRa.Gameplay
                 if (currentPopulation < 0.0f)
                 {
                     reservePopulation += currentPopulation;
+                    currentPopulation = 0.0f;
                 }
                 unit.army.home.hateFactor[playerID] += unit.army.power / curBuildingArmor;
 
@@ -616,6 +617,7 @@ namespace MiroLor.JalreRa.Gameplay
                     // The attacker's overshoot becomes the new garrison; e.g. a total of -1.5
                     // gives a population of 1.5 at level 1.
                     currentPopulation = -(currentPopulation + reservePopulation);
+                    reservePopulation = 0.0f;
                     for (int i = 0; i < _level.players.Count; i++)
                     {
                         hateFactor[i] = 0.0f;

@@ -53,14 +53,13 @@ namespace MiroLor.JalreRa.Gameplay
             }
         }
         /// <summary>
-        /// Compares against enabled but writes isEnabled, so the write is skipped whenever those
-        /// two already match the requested value.
+        /// Writes isEnabled only when it differs from the requested value.
         /// </summary>
         public bool buttonUseEnable
         {
             set
             {
-                if(buttonUse && buttonUse.enabled != value)
+                if(buttonUse && buttonUse.isEnabled != value)
                 {
                     buttonUse.isEnabled = value;
                 }

@@ -53,14 +53,13 @@ namespace MiroLor.JalreRa.Gameplay
             }
         }
         /// <summary>
-        /// Writes isEnabled only when enabled differs from the requested value, so a change may be
-        /// skipped if both already agree.
+        /// Writes isEnabled only when it differs from the requested value.
         /// </summary>
         public bool buttonUseEnable
         {
             set
             {
-                if(buttonUse && buttonUse.enabled != value)
+                if(buttonUse && buttonUse.isEnabled != value)
                 {
                     buttonUse.isEnabled = value;
                 }

@@ -229,7 +229,43 @@ namespace MiroLor.JalreRa.MapMaker
 
 		public Texture2D Generate()
 		{
-			return null;
+			int width		= 1280;
+			int height		= 768;
+			uint seed		= (uint)ShadowMath.RandomRange(1, 65536);
+
+			RenderTexture target	= RenderTexture.GetTemporary(width, height);
+			RenderTexture.active	= target;
+
+			GL.PushMatrix();
+			GL.LoadPixelMatrix(0, width, height, 0);
+			GL.Clear(true, true, color32Main);
+
+			materialGrass.SetPass(0);
+			GL.Begin(GL.QUADS);
+			FillLayer(0.00f, 0.35f, color32Ground1, seed);
+			FillLayer(0.35f, 0.45f, color32Ground2, seed);
+			FillLayer(0.45f, 0.55f, color32Ground3, seed);
+			FillLayer(0.55f, 0.65f, color32Ground4, seed);
+			FillLayer(0.65f, 1.00f, color32Ground5, seed);
+			GL.End();
+
+			materialWater.SetPass(0);
+			GL.Begin(GL.QUADS);
+			FillRiver(0.46f, 0.54f, color32River3, seed + 1);
+			FillRiver(0.48f, 0.52f, color32River2, seed + 1);
+			FillRiver(0.49f, 0.51f, color32River1, seed + 1);
+			GL.End();
+
+			GL.PopMatrix();
+
+			Texture2D result	= new Texture2D(width, height);
+			result.ReadPixels(new Rect(0, 0, width, height), 0, 0);
+			result.Apply();
+
+			RenderTexture.active	= null;
+			RenderTexture.ReleaseTemporary(target);
+
+			return result;
 		}
 
 		void OnGUI()

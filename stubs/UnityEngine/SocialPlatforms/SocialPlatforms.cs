@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.SocialPlatforms' user and achievement interfaces (Unity engine, not
-// available here): the members the game reads.
+// Stand-in for UnityEngine.SocialPlatforms' platform, user and achievement interfaces (Unity engine,
+// not available here): the members the game reads.
 using System;
 
 namespace UnityEngine.SocialPlatforms
@@ -21,5 +21,14 @@ namespace UnityEngine.SocialPlatforms
     {
         string id { get; set; }
         double percentCompleted { get; set; }
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void LoadAchievements(Action<IAchievement[]> callback);
+        void ShowAchievementsUI();
+        void ShowLeaderboardUI();
     }
 }
