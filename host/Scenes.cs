@@ -69,7 +69,11 @@ namespace Host
                 for (ViewPanel_LevelField.ChannelsSet i = 0; i < ViewPanel_LevelField.ChannelsSet.Count; i++)
                     Child(sfx, "SFX_" + i).AddComponent<AudioSource>();
             });
-            Panel<ViewPanel_LevelStart>();
+            Panel<ViewPanel_LevelStart>(v =>
+            {
+                foreach (UIToggle toggle in new[] { v.toggleSimple, v.toggleNormal, v.toggleExpert, v.toggleBrutal, v.toggleUnreal })
+                    toggle.tween.gameObject.AddComponent<UISprite>();
+            });
             Panel<ViewPanel_LevelEnd>(v =>
             {
                 foreach (Item_StandingsPlayers standings in new[] { v.itemKilledUnits, v.itemCapturedBuildings })
