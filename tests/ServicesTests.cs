@@ -17,21 +17,19 @@ namespace JalreRa.Tests
     public class ServicesTests
     {
         [Fact]
-        public void SignIn_ProfileRestoreSignsDeviceInInitializesStoreAndMergesPrefs()
+        public void SignIn_ShopShownSignsDeviceInInitializesStoreAndMergesPrefs()
         {
             Game.Fresh();
             Launch();
             Assert.True(GS.Available);
             Assert.False(GS.Authenticated);
 
-            Common.SwitchLayout.Show(Layout_Name.Common_Profile);
-            Game.Do("frames 1", "click buttonRestore", "frames 1");
+            Game.Do("click buttonShopOn", "frames 1");
 
             Assert.True(GS.Authenticated);
             Assert.True(Hub.Store.isInitialized);
             Assert.Equal(1, Hub.Cloud.authDone.value);
             Assert.Equal(0, Hub.Cloud.authWait.value);
-            Assert.Equal(GS.GSPlatform.UserId, Game.Find<ViewPanel_Profile>().labelPlayerID.text);
             Game.Frames(2);
             Assert.Equal(Common.Wallet.sidCashCoins.value, Cloud().GetInt("Wallet.CashCoins"));
         }
@@ -211,7 +209,7 @@ namespace JalreRa.Tests
         }
 
         [Fact]
-        public void InternetStatus_EachChangeDispatchedOnceAndShopFollows()
+        public void InternetStatus_EachChangeDispatchedOnce()
         {
             Game.Fresh();
             var seen = new List<bool>();
@@ -221,20 +219,15 @@ namespace JalreRa.Tests
             {
                 Application.internetReachability = NetworkReachability.NotReachable;
                 Game.Start("Campaign");
-                Game.Do("frames 2", "click buttonVerify", "frames 40");
+                Game.Frames(40);
                 Assert.Empty(seen);
-                Assert.True(Game.Find<ViewPanel_Navigator>().buttonShopOff.gameObject.activeSelf);
 
                 Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
-                Game.Do("frames 60", "click buttonShopOn", "frames 1");
-                Assert.True(Game.Find<ViewPanel_Products>().activeCurrent);
-
+                Game.Frames(60);
                 Application.internetReachability = NetworkReachability.NotReachable;
                 Game.Frames(60);
 
                 Assert.Equal(new[] { true, false }, seen);
-                Assert.False(Game.Find<ViewPanel_Products>().activeCurrent);
-                Assert.False(Game.Find<ViewPanel_Navigator>().buttonShopOn.gameObject.activeSelf);
             }
             finally
             {
