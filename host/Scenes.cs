@@ -99,7 +99,7 @@ namespace Host
         }
 
         // A panel: the view with the Animator whose state clip sends the show and hide events.
-        static void Panel<T>(Action<T> more = null) where T : Component
+        public static void Panel<T>(Action<T> more = null) where T : Component
         {
             Build<T>(g =>
             {

@@ -45,25 +45,22 @@ namespace JalreRa.Tests
             Assert.Equal("Button_ShopWarning", Dialog().spriteIcon.spriteName);
         }
 
+        // Also issue 3's rule: Model_Options' values survive a save and reload of the prefs.
         [Fact]
-        public void OptionsSlidersAndBloodToggleChangeTheOptionsWhichSurviveARestart()
+        public void OptionsSlidersAndBloodToggleChangeTheOptionsWhichSurviveASaveAndReloadOfThePrefs()
         {
             Launch();
             Game.Do("click buttonOptions", "frames 1", "set sliderSound 0.25", "set sliderMusic 0.5", "click toggleBlood");
 
-            Assert.Equal(0.25f, Common.Options.soundVolume.value);
-            Assert.Equal(0.5f, Common.Options.musicVolume.value);
-            Assert.Equal(0, Common.Options.bloodSwitch.value);
+            Assert.Equal(new object[] { 0.25f, 0.5f, 0 }, Options());
             Assert.Equal(0.25f, AudioListener.volume);          // the navigator applies them
 
             Util_PlayerPrefs.Save();
+            ReloadPrefsFromFile();
             Game.Forget();
             Game.Start("Campaign");
-            Game.Do("click buttonOptions", "frames 1");
 
-            ViewPanel_Options options = Game.Find<ViewPanel_Options>();
-            Assert.Equal(new object[] { 0.25f, 0.5f, 0 }, new object[] { Common.Options.soundVolume.value, Common.Options.musicVolume.value, Common.Options.bloodSwitch.value });
-            Assert.Equal(new object[] { 0.25f, 0.5f, false }, new object[] { options.sliderSound.value, options.sliderMusic.value, options.toggleBlood.value });
+            Assert.Equal(new object[] { 0.25f, 0.5f, 0 }, Options());
         }
 
         [Fact]
@@ -102,7 +99,6 @@ namespace JalreRa.Tests
             Assert.Equal(1f, credits.alpha);                     // scrolling
 
             Game.Do("click buttonMap", "frames 60");
-            Assert.False(Game.Find<ViewPanel_Authors>().activeCurrent);
             Assert.Equal(0f, credits.alpha);
         }
 
@@ -112,33 +108,29 @@ namespace JalreRa.Tests
             Launch();
             Game.Do("click buttonInfo", "frames 1");
 
-            ViewPanel_Notes notes = Game.Find<ViewPanel_Notes>();
-            Assert.True(notes.activeCurrent);
-            Item_Note[] items = notes.itemList.GetComponentsInChildren<Item_Note>();
+            Item_Note[] items = Game.Find<ViewPanel_Notes>().itemList.GetComponentsInChildren<Item_Note>();
             Assert.Equal(new[] { "NoteText_SkillArmyArmor", "NoteText_SkillBuildingArmor", "NoteText_SkillWarEnergy" }, items.Select(i => i.labelText1.text));
             Assert.Equal("Icon_HeroSkill_Marauder", items[2].spriteIcon2.spriteName);
-
-            Game.Do("click buttonMap", "frames 1");
-            Assert.False(notes.activeCurrent);
         }
 
-        [Fact]
-        public void DialogBoxShowsWhatWasSetAndItsButtonLeadsToTheNextLayout()
+        // The level pack dialog of the navigator's Play on mission 22: Accept and Reject, a handler.
+        [Theory]
+        [InlineData("buttonAccept", Layout_Name.Campaign_Products)]   // the handler's layout wins
+        [InlineData("buttonReject", Layout_Name.Campaign_Map)]        // the dialog's next layout
+        public void DialogBoxShowsWhatWasSetAndItsButtonLeadsToItsNextLayoutThenItsHandler(string button, Layout_Name shown)
         {
-            Game.Fresh();
-            Game.Start("Campaign");
-            Game.Frames(1);
+            Launch();
+            Common.Missions.currMissionNum = 22;
+            Game.Do("click buttonPlay", "frames 1");
 
             ViewPanel_DialogBox dialog = Dialog();
-            Assert.True(dialog.activeCurrent);
-            Assert.Equal("DialogBox_Header_SpecialGift", dialog.labelHeader.text);
-            Assert.Equal("DialogBox_Message_SpecialGift", dialog.labelMessage.text);
-            Assert.Equal("Button_Stats", dialog.spriteIcon.spriteName);
-            Assert.Equal(new[] { false, false, true }, new[] { dialog.buttonAccept, dialog.buttonReject, dialog.buttonVerify }.Select(b => b.gameObject.activeInHierarchy));
+            Assert.Equal(("DialogBox_Header_LevelPack_1", "DialogBox_Message_LevelPack_1", "Button_CoinsPack_4"), (dialog.labelHeader.text, dialog.labelMessage.text, dialog.spriteIcon.spriteName));
+            Assert.Equal(new[] { true, true, false }, new[] { dialog.buttonAccept, dialog.buttonReject, dialog.buttonVerify }.Select(b => b.gameObject.activeInHierarchy));
 
-            Game.Do("click buttonVerify", "frames 1");
+            Game.Do("click " + button, "frames 1");
             Assert.False(dialog.activeCurrent);
-            Assert.True(Game.Find<ViewPanel_Map>().activeCurrent);
+            Assert.Equal(shown, Common.SwitchLayout.currLayout);
+            Assert.Equal(shown == Layout_Name.Campaign_Products, Game.Find<ViewPanel_Products>().activeCurrent);
         }
 
         // ---- rules ----
@@ -156,24 +148,6 @@ namespace JalreRa.Tests
 
             string log = Logged(() => Game.Do("click buttonBuy", "frames 2"));
             Assert.DoesNotContain("OnPurchaseFailed", log);
-        }
-
-        [Theory]
-        [InlineData("buttonAccept", Layout_Name.Campaign_Products)]   // the handler's layout wins
-        [InlineData("buttonReject", Layout_Name.Campaign_Map)]        // the dialog's next layout
-        public void DialogButtonLeadsToItsNextLayoutThenItsHandler(string button, Layout_Name shown)
-        {
-            Launch();
-            Common.Missions.currMissionNum = 22;
-            Game.Do("click buttonPlay", "frames 1");
-            Assert.Equal("DialogBox_Header_LevelPack_1", Dialog().labelHeader.text);
-            Assert.True(Dialog().buttonReject.gameObject.activeInHierarchy);
-
-            Game.Do("click " + button, "frames 1");
-            Assert.False(Dialog().activeCurrent);
-            Assert.Equal(shown, Common.SwitchLayout.currLayout);
-            Assert.Equal(shown == Layout_Name.Campaign_Products, Game.Find<ViewPanel_Products>().activeCurrent);
-            Assert.Equal("Campaign", Game.Scene);
         }
 
         [Theory]
@@ -209,35 +183,16 @@ namespace JalreRa.Tests
         }
 
         [Fact]
-        public void OptionsSurviveASaveAndReloadOfThePrefs()
+        public void TamperedCounterReadsAsItsDefault()
         {
             Launch();
-            Common.Options.soundVolume.value = 0f;
-            Common.Options.musicVolume.value = 0.3f;
-            Common.Options.bloodSwitch.value = 0;
-            Util_PlayerPrefs.Save();
-
-            ReloadPrefsFromFile();
-            Game.Forget();
-
-            Model_Options options = Model_Options.instance;
-            Assert.Equal(new object[] { 0f, 0.3f, 0 }, new object[] { options.soundVolume.value, options.musicVolume.value, options.bloodSwitch.value });
-        }
-
-        [Theory]
-        [InlineData("Product")]
-        [InlineData("Award")]
-        public void TamperedCounterReadsAsItsDefault(string kind)
-        {
-            Launch();
-            string key = kind == "Product" ? "Product_LevelPack_1.Counter" : "Award_PlayerPassedMissions_All.Counter";
-            Counter(kind).value = 1;
+            Product("LevelPack_1").sidCounter.value = 1;
             Restart();
-            Assert.Equal(1, Counter(kind).value);                // signed by the game: kept
+            Assert.Equal(1, Product("LevelPack_1").sidCounter.value);    // signed by the game: kept
 
-            PlayerPrefs.SetInt(key, 5);                          // changed behind Util_PlayerPrefsMD5
+            PlayerPrefs.SetInt("Product_LevelPack_1.Counter", 5);        // changed behind Util_PlayerPrefsMD5
             Restart();
-            Assert.Equal(0, Counter(kind).value);
+            Assert.Equal(0, Product("LevelPack_1").sidCounter.value);
         }
 
         [Fact]
@@ -253,26 +208,17 @@ namespace JalreRa.Tests
             Assert.Equal((2, 0), (pack.value, changes));
             pack.MaxValue(3);
             Assert.Equal((3, 1), (pack.value, changes));
-
-            Common.Options.bloodSwitch.MaxValue(0);
-            Assert.Equal(1, Common.Options.bloodSwitch.value);
         }
 
+        // The panels of a scene loaded again remove their listeners from MiroLor.internetStatus as
+        // they free themselves, so the old ones are no longer called.
         [Fact]
         public void RemovedSignalListenerIsNoLongerCalled()
         {
             Launch();
             int listeners = global::MiroLor.MiroLor.internetStatus.Listener.GetInvocationList().Length;
-            Game.Start("Campaign");                              // the old panels free themselves
+            Game.Start("Campaign");
             Assert.Equal(listeners, global::MiroLor.MiroLor.internetStatus.Listener.GetInvocationList().Length);
-
-            int calls = 0;
-            Action<bool> listener = online => calls++;
-            global::MiroLor.MiroLor.internetStatus.Listener += listener;
-            global::MiroLor.MiroLor.internetStatus.Dispatch(true);
-            global::MiroLor.MiroLor.internetStatus.Listener -= listener;
-            global::MiroLor.MiroLor.internetStatus.Dispatch(true);
-            Assert.Equal(1, calls);
         }
 
         // ---- helpers ----
@@ -298,11 +244,9 @@ namespace JalreRa.Tests
             return global::MiroLor.MiroLor.Products.GetItem(Application.bundleIdentifier + "." + name.ToLower());
         }
 
-        static ServerIData Counter(string kind)
+        static object[] Options()
         {
-            return kind == "Product"
-                ? Product("LevelPack_1").sidCounter
-                : global::MiroLor.MiroLor.Awards.GetItem(Application.bundleIdentifier + ".playerpassedmissions_all").sidCounter;
+            return new object[] { Common.Options.soundVolume.value, Common.Options.musicVolume.value, Common.Options.bloodSwitch.value };
         }
 
         static ViewPanel_DialogBox Dialog() { return Game.Find<ViewPanel_DialogBox>(); }

@@ -325,8 +325,8 @@ namespace JalreRa.Tests
             Assert.Equal(1f, human.boostTimers[trophy]);
         }
 
+        // Simple is the level end test's victory.
         [Theory]
-        [InlineData(ModelItem_Mission.Difficulty.Simple, 500, 1, "PlayerPassedMissions_Simple")]
         [InlineData(ModelItem_Mission.Difficulty.Normal, 1000, 2, "PlayerPassedMissions_Normal")]
         [InlineData(ModelItem_Mission.Difficulty.Expert, 1500, 3, "PlayerPassedMissions_Expert")]
         [InlineData(ModelItem_Mission.Difficulty.Brutal, 2000, 4, "PlayerPassedMissions_Brutal")]

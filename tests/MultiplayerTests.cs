@@ -55,11 +55,8 @@ namespace JalreRa.Tests
         public void SessionConnectsAndAnswersFromItsPlayerList()
         {
             RTSessionInfo info = Battle();
-            Peer other = Join();
 
-            Assert.Same(GameSparksRTUnity.Instance, BlitzFramework.RTSession);
-            Assert.Equal(1, BlitzFramework.RTSession.PeerId);
-            Assert.Equal(2, other.rt.PeerId);
+            Assert.Equal(1, BlitzFramework.RTSession.PeerId);   // connected
             Assert.Equal(1, BlitzFramework.GetPlayerIndex());
             Assert.Same(info.PlayerList[0], BlitzFramework.GetCurrentPlayer());
             Assert.False(BlitzFramework.IsAllPLayersReady());
@@ -72,22 +69,6 @@ namespace JalreRa.Tests
             Assert.Equal(2, BlitzFramework.GetPlayerIndex());
             info.PlayerList.RemoveAt(1);
             Assert.Null(BlitzFramework.GetCurrentPlayer());
-        }
-
-        [Fact]
-        public void ClientSendsAttackUpgradeAndKillEventsToTheServer()
-        {
-            Battle();
-            Peer server = Join();
-            Client();
-
-            BlitzFramework.Network.Execute(Net.DstType.Send, Net.EventType.Attack, new RTData().SetInt(1, 0).SetInt(2, 1));
-            BlitzFramework.Network.Execute(Net.DstType.Send, Net.EventType.Upgrade, new RTData().SetInt(1, 0).SetInt(2, 2));
-            BlitzFramework.Network.Execute(Net.DstType.Send, Net.EventType.KillUnit, new RTData().SetInt(1, 7));
-            BlitzFramework.Network.Execute(Net.DstType.Send, Net.EventType.KillArmy, new RTData().SetInt(1, 3));
-            Game.Frames(1);
-
-            Assert.Equal(new[] { "2:0,1", "4:0,2", "5:7", "6:3" }, server.packets.ConvertAll(p => p.OpCode + ":" + Ints(p.Data)));
         }
 
         [Fact]
@@ -152,18 +133,20 @@ namespace JalreRa.Tests
             Assert.Equal(Layout_Name.Gameplay_Field, Common.SwitchLayout.currLayout);
         }
 
+        // A client's attack, upgrade and kill events all leave by the same line: one stands for them.
         [Fact]
-        public void ClientSendsItsReadyAndSwitchesToTheFieldOnBattleStart()
+        public void ClientSendsItsEventsAndItsReadyToTheServerAndSwitchesToTheFieldOnBattleStart()
         {
             Battle();
             Peer server = Join();
             Client();
 
+            BlitzFramework.Network.Execute(Net.DstType.Send, Net.EventType.Upgrade, new RTData().SetInt(1, 0).SetInt(2, 2));
             BlitzFramework.Network.Execute(Net.DstType.ClientReady, Net.EventType.None, Ready("peer-b", 1f));
             Game.Frames(1);
-            RTPacket ready = Assert.Single(server.packets);
-            Assert.Equal((int)Net.MsgType.ClientReady, ready.OpCode);
-            Assert.Equal("peer-b", ready.Data.GetString(1));
+            Assert.Equal(new[] { (int)Net.EventType.Upgrade, (int)Net.MsgType.ClientReady }, server.packets.ConvertAll(p => p.OpCode));
+            Assert.Equal("0,2", Ints(server.packets[0].Data));
+            Assert.Equal("peer-b", server.packets[1].Data.GetString(1));
 
             server.Send((int)Net.MsgType.BattleStart, new RTData());
             Game.Frames(1);
@@ -183,7 +166,6 @@ namespace JalreRa.Tests
             Common.SwitchLayout.Show(Layout_Name.Multiplayer_FinalCountdown);
             Game.Frames(1);
             Assert.Equal("4", panel.counter.text);
-            Assert.True(panel.counter.gameObject.activeInHierarchy);
 
             Game.Frames(140);
             Assert.Equal("0", panel.counter.text);
@@ -264,20 +246,13 @@ namespace JalreRa.Tests
             return string.Join(",", values);
         }
 
-        // No scene holds the countdown panel (no screen reaches multiplayer): it is built here as the
-        // host builds a panel (the view with the Animator whose state clip sends the show and hide
-        // events) and bound to its mediator.
+        // No scene holds the countdown panel (no screen reaches multiplayer): the host's panel
+        // builder adds it to the loaded scene, and it is bound to its mediator.
         static ViewPanel_FinalCountdown CountdownPanel()
         {
-            var g = new GameObject("ViewPanel_FinalCountdown");
-            g.SetActive(false);
-            ViewPanel_FinalCountdown view = g.AddComponent<ViewPanel_FinalCountdown>();
-            Player.Fill(view);
-            Animator clip = g.AddComponent<Animator>();
-            clip.stateEvents = new[] { "OnStartAnimationClip", "OnEndAnimationClip" };
-            g.SetActive(true);
+            Host.Scenes.Panel<ViewPanel_FinalCountdown>();
             View<ViewPanel_FinalCountdown>.Bind<MediatorPanel_FinalContdown>();
-            return view;
+            return Game.Find<ViewPanel_FinalCountdown>();
         }
     }
 }

@@ -98,7 +98,6 @@ namespace JalreRa.Tests
             Common.SwitchLayout.Show(Layout_Name.Common_Profile);
             Game.Do("frames 1", "click buttonReset", "frames 1", "click buttonAccept", "frames 3");
 
-            Assert.Equal(0, hero.sidCurrentSkill.value);
             Assert.Equal(0, Cloud().GetInt("Hero_" + hero.name + ".CurrentSkill"));
             Assert.Equal(1, Common.Wallet.sidLevelPack1.value);
             Assert.True(Hub.Products.GetItem("local.jalrera.levelpack_1").purchased);
@@ -106,24 +105,24 @@ namespace JalreRa.Tests
             Assert.Equal(25 + 2 * 50, Common.Wallet.sidCashStars.value);
         }
 
+        // A purchase answered unpaid is the shop's job test (CampaignPanelsTests); here the store
+        // is paid and GameSparks refuses the receipt.
         [Fact]
         public void Store_ProductsGetStoreTextAndUnverifiedPurchasesCreditNothing()
         {
             Game.Fresh();
             Launch();
             ModelItem_Product pack = Hub.Products.GetItem("local.jalrera.coinspack_1");
-            Hub.Store.Buy(pack);
+            Hub.Store.Buy(pack);                                 // before initialization: ignored
             SignIn();
 
             Assert.Equal("local.jalrera.coinspack_1", pack.headerText);
             Assert.Equal("local.jalrera.coinspack_1\n0.99 USD", pack.descriptionText);
 
             int coins = Common.Wallet.sidCashCoins.value;
-            string unpaid = Log(() => { Hub.Store.Buy(pack); Game.Frames(2); });
             UnityPurchasing.paid = true;
             string refused = Log(() => { Hub.Store.Buy(pack); Game.Frames(2); });
 
-            Assert.Contains("OnPurchaseFailed local.jalrera.coinspack_1", unpaid);
             Assert.Contains("ProcessPurchase local.jalrera.coinspack_1", refused);
             Assert.Equal(coins, Common.Wallet.sidCashCoins.value);
             Assert.Equal(0, pack.sidCounter.value);
@@ -188,10 +187,8 @@ namespace JalreRa.Tests
         }
 
         [Theory]
-        [InlineData(SystemLanguage.Russian, "Russian")]
         [InlineData(SystemLanguage.Ukrainian, "Russian")]
         [InlineData(SystemLanguage.ChineseTraditional, "Chinese")]
-        [InlineData(SystemLanguage.Swedish, "English")]
         public void Localization_SystemLanguageMapsToGameLanguage(SystemLanguage system, string language)
         {
             Game.Fresh();

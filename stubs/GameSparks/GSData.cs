@@ -118,10 +118,6 @@ namespace GameSparks.Core
 		{
 		}
 
-		public GSRequestData(IDictionary<string, object> data) : base(data)
-		{
-		}
-
 		public GSRequestData AddString(string key, string value)
 		{
 			_data[key] = value;
@@ -140,27 +136,9 @@ namespace GameSparks.Core
 			return this;
 		}
 
-		public GSRequestData AddNumber(string key, double value)
-		{
-			_data[key] = value;
-			return this;
-		}
-
 		public GSRequestData AddBoolean(string key, bool value)
 		{
 			_data[key] = value;
-			return this;
-		}
-
-		public GSRequestData AddObject(string key, GSData value)
-		{
-			_data[key] = value;
-			return this;
-		}
-
-		public GSRequestData AddJSONStringAsObject(string key, string json)
-		{
-			_data[key] = GSJson.Parse(json);
 			return this;
 		}
 	}

@@ -51,7 +51,6 @@ namespace GameSparks.Core
 
 		public class MatchmakingRecord
 		{
-			public string UserId;
 			public string MatchShortCode;
 			public long? Skill;
 			public string Action;
@@ -376,7 +375,6 @@ namespace GameSparks.Core
 		{
 			_matchmaking.Add(new MatchmakingRecord
 			{
-				UserId = _current != null ? _current.UserId : null,
 				MatchShortCode = matchShortCode,
 				Skill = skill,
 				Action = action

@@ -3,7 +3,7 @@
 // A session is named by the FindMatchResponse's accessToken, host and port; peers that Connect to the
 // same one get peer ids 1, 2, ... in order. Connect tells the peer onReady(true) and every other peer
 // of the session onPlayerConnect(newPeerId); SendData gives each other peer of the session (or only
-// the target peers named) an RTPacket {OpCode, Sender, copy of Data} through onPacket. Everything
+// the target peers named) an RTPacket {OpCode, copy of Data} through onPacket. Everything
 // arrives on the next frame (GSLocalServer's queue). Configuring a connected peer again leaves its
 // session first (the others hear onPlayerDisconnect).
 // GameSparksRTUnity.Instance is the game's one peer; the public constructor lets a test make more peers
@@ -19,9 +19,7 @@ namespace GameSparks.RT
 	{
 		public enum DeliveryIntent
 		{
-			RELIABLE,
-			UNRELIABLE,
-			UNRELIABLE_SEQUENCED
+			RELIABLE
 		}
 	}
 
@@ -73,7 +71,6 @@ namespace GameSparks.RT
 	public class RTPacket
 	{
 		public int OpCode { get; set; }
-		public int Sender { get; set; }
 		public RTData Data { get; set; }
 	}
 
@@ -144,7 +141,6 @@ namespace GameSparks.RT
 		{
 			if (_session == null) return -1;
 			Session session = _session;
-			int sender = PeerId.Value;
 			RTData sent = data == null ? new RTData() : data.Copy();
 			foreach (GameSparksRTUnity other in session.peers)
 			{
@@ -155,7 +151,7 @@ namespace GameSparks.RT
 				{
 					if (peer._session == session && peer._onPacket != null)
 					{
-						peer._onPacket(new RTPacket { OpCode = opCode, Sender = sender, Data = sent.Copy() });
+						peer._onPacket(new RTPacket { OpCode = opCode, Data = sent.Copy() });
 					}
 				});
 			}

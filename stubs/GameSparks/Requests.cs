@@ -52,10 +52,7 @@ namespace GameSparks.Api.Requests
 
 		public LogEventRequest SetEventKey(string eventKey) { request.AddString("eventKey", eventKey); return this; }
 
-		public LogEventRequest SetEventAttribute(string key, string value) { _attributes.AddString(key, value); return this; }
 		public LogEventRequest SetEventAttribute(string key, long value) { _attributes.AddNumber(key, value); return this; }
-		public LogEventRequest SetEventAttribute(string key, double value) { _attributes.AddNumber(key, value); return this; }
-		public LogEventRequest SetEventAttribute(string key, GSData value) { _attributes.AddObject(key, value); return this; }
 
 		internal override Dictionary<string, object> Answer() { return GSLocalServer.LogEvent(request.GetString("eventKey"), _attributes.BaseData); }
 		internal override LogEventResponse Build(GSData data) { return new LogEventResponse(data); }

@@ -15,7 +15,6 @@ namespace GameSparks.Core
 			this.response = response ?? new GSData();
 		}
 
-		public GSData BaseData { get { return response; } }
 		public bool HasErrors { get { return response.ContainsKey("error"); } }
 		public GSData Errors { get { return response.GetGSData("error"); } }
 		public string JSONString { get { return response.JSON; } }
@@ -29,20 +28,12 @@ namespace GameSparks.Api.Responses
 	{
 		public AuthenticationResponse(GSData data) : base(data) { }
 
-		public string AuthToken { get { return response.GetString("authToken"); } }
-		public string DisplayName { get { return response.GetString("displayName"); } }
 		public bool? NewPlayer { get { return response.GetBoolean("newPlayer"); } }
-		public string UserId { get { return response.GetString("userId"); } }
 	}
 
 	public class RegistrationResponse : GSTypedResponse
 	{
 		public RegistrationResponse(GSData data) : base(data) { }
-
-		public string AuthToken { get { return response.GetString("authToken"); } }
-		public string DisplayName { get { return response.GetString("displayName"); } }
-		public bool? NewPlayer { get { return response.GetBoolean("newPlayer"); } }
-		public string UserId { get { return response.GetString("userId"); } }
 	}
 
 	public class LogEventResponse : GSTypedResponse
@@ -54,8 +45,6 @@ namespace GameSparks.Api.Responses
 	{
 		public AccountDetailsResponse(GSData data) : base(data) { }
 
-		public string DisplayName { get { return response.GetString("displayName"); } }
-		public string UserId { get { return response.GetString("userId"); } }
 		public GSData VirtualGoods { get { return response.GetGSData("virtualGoods"); } }
 	}
 
@@ -67,7 +56,6 @@ namespace GameSparks.Api.Responses
 
 			public _Boughtitem(GSData data) { _data = data; }
 
-			public int? Quantity { get { return _data.GetInt("quantity"); } }
 			public string ShortCode { get { return _data.GetString("shortCode"); } }
 		}
 

@@ -305,11 +305,6 @@ public class JSONObject
 		return builder.ToString();
 	}
 
-	public override string ToString()
-	{
-		return Print();
-	}
-
 	void Stringify(int depth, StringBuilder builder, bool pretty)
 	{
 		if (depth++ > MAX_DEPTH)

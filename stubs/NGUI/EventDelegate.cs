@@ -1,6 +1,6 @@
 // Stand-in for NGUI's EventDelegate (NGUI toolkit, not available here): a method of a target
-// behaviour named by string (found by reflection, private too, on the type and its bases) or a
-// plain callback; Execute runs one delegate or a whole list.
+// behaviour named by string (found by reflection, private too, on the type and its bases); Execute
+// runs one delegate or a whole list.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -10,14 +10,9 @@ using UnityEngine;
 [Serializable]
 public class EventDelegate
 {
-	public delegate void Callback ();
-
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
 	[NonSerialized] MethodInfo mMethod;
-	[NonSerialized] Callback mCallback;
-
-	public EventDelegate (Callback call) { mCallback = call; }
 
 	public EventDelegate (MonoBehaviour target, string methodName)
 	{
@@ -37,15 +32,9 @@ public class EventDelegate
 		return null;
 	}
 
-	/// <summary>Calls the method (or callback). False when the target is gone or has no such method.</summary>
+	/// <summary>Calls the method. False when the target is gone or has no such method.</summary>
 	public bool Execute ()
 	{
-		if (mCallback != null)
-		{
-			mCallback();
-			return true;
-		}
-
 		if (!mTarget || string.IsNullOrEmpty(mMethodName)) return false;
 
 		if (mMethod == null) mMethod = FindMethod();

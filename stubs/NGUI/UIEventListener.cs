@@ -1,7 +1,7 @@
 // Stand-in for NGUI's UIEventListener (NGUI toolkit, not available here). Get(go) returns the
-// object's listener, adding one. It takes NGUI's messages, sent to its object with SendMessage:
-// OnClick(), OnDoubleClick(), OnPress(bool), OnDragStart(), OnDrag(Vector2), OnDragOver(GameObject),
-// OnDragOut(GameObject), OnDragEnd(), OnKey(KeyCode), and calls its delegates with its gameObject.
+// object's listener, adding one. It takes the NGUI messages that the host sends to its object with
+// SendMessage: OnClick(), OnDoubleClick(), OnPress(bool), and calls its delegates with its gameObject.
+// Nothing here drags or types, so the drag and key delegates are kept but never called.
 using UnityEngine;
 
 public class UIEventListener : MonoBehaviour
@@ -24,12 +24,6 @@ public class UIEventListener : MonoBehaviour
 	void OnClick () { if (onClick != null) onClick(gameObject); }
 	void OnDoubleClick () { if (onDoubleClick != null) onDoubleClick(gameObject); }
 	void OnPress (bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
-	void OnDragStart () { if (onDragStart != null) onDragStart(gameObject); }
-	void OnDrag (Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
-	void OnDragOver (GameObject go) { if (onDragOver != null) onDragOver(gameObject); }
-	void OnDragOut (GameObject go) { if (onDragOut != null) onDragOut(gameObject); }
-	void OnDragEnd () { if (onDragEnd != null) onDragEnd(gameObject); }
-	void OnKey (KeyCode key) { if (onKey != null) onKey(gameObject, key); }
 
 	static public UIEventListener Get (GameObject go)
 	{

@@ -1,4 +1,5 @@
-// Stand-in for NGUI's UIPanel (NGUI toolkit, not available here): keeps its alpha and sorting order.
+// Stand-in for NGUI's UIPanel (NGUI toolkit, not available here): keeps its alpha; its sorting order
+// (read only here) is 0.
 using UnityEngine;
 
 public class UIPanel : UIRect
@@ -15,6 +16,5 @@ public class UIPanel : UIRect
 	public int sortingOrder
 	{
 		get { return mSortingOrder; }
-		set { mSortingOrder = value; }
 	}
 }

@@ -5,7 +5,6 @@ namespace Steamworks
 	public enum EResult
 	{
 		k_EResultOK = 1,
-		k_EResultFail = 2,
 		k_EResultInvalidParam = 8
 	}
 
@@ -18,8 +17,6 @@ namespace Steamworks
 
 	public struct HAuthTicket
 	{
-		public uint m_HAuthTicket;
-
 		public static readonly HAuthTicket Invalid = new HAuthTicket();
 	}
 
@@ -63,14 +60,12 @@ namespace Steamworks
 	{
 		public delegate void DispatchDelegate(T param);
 
-		readonly DispatchDelegate _func;
+		Callback() { }
 
-		Callback(DispatchDelegate func) { _func = func; }
-
-		// Registered, but Steam is not running: it is never called.
+		// Steam is not running: func is never called, so it is not kept.
 		public static Callback<T> Create(DispatchDelegate func)
 		{
-			return new Callback<T>(func);
+			return new Callback<T>();
 		}
 	}
 

@@ -27,9 +27,6 @@ namespace UnityEngine
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         }
 
-        public static bool operator ==(Color a, Color b) { return a.Equals(b); }
-        public static bool operator !=(Color a, Color b) { return !a.Equals(b); }
-
         public bool Equals(Color other) { return r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a); }
         public override bool Equals(object other) { return other is Color && Equals((Color)other); }
         public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
@@ -64,11 +61,6 @@ namespace UnityEngine
         private static byte ToByte(float v)
         {
             return (byte)Math.Round(Mathf.Clamp01(v) * 255f);
-        }
-
-        public override string ToString()
-        {
-            return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
         }
     }
 }

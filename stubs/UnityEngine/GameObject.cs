@@ -12,7 +12,6 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         internal bool live;     // active in the loaded scene: its behaviours have had Awake/OnEnable
         internal bool prefab;   // (on a root) outside the scene
-        internal bool keep;     // (on a root) DontDestroyOnLoad
         internal bool dying;
         readonly Transform _transform;
 
@@ -109,12 +108,6 @@ namespace UnityEngine
             var found = new List<T>();
             foreach (Component c in components) if (c is T t) found.Add(t);
             return found.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)

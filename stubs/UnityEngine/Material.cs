@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Material and Shader (Unity engine, not available here): plain objects
-// that keep their shader and draw nothing.
+// that draw nothing.
 
 namespace UnityEngine
 {
@@ -23,10 +23,7 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
-
-        public Shader shader { get; set; }
 
         public void SetInt(string name, int value) { }
         public void SetTexture(string name, Texture value) { }

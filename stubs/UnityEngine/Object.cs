@@ -23,7 +23,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !Same(a, b); }
         public override bool Equals(object other) { return (other is null || other is Object) && Same(this, other as Object); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         static bool Same(Object a, Object b)
         {
@@ -38,14 +37,6 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0f) { Player.DestroyLater(obj, t); }
         public static void DestroyImmediate(Object obj) { Player.Kill(obj); }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject g = target as GameObject ?? (target as Component)?.gameObject;
-            if (!(g is null)) g.root.keep = true;
-        }
-
-        public static Object Instantiate(Object original) { return Player.Clone(original, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Player.Clone(original, parent); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Player.Clone(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Player.Clone(original, parent); }
 
@@ -69,7 +60,6 @@ namespace UnityEngine
 
     public enum HideFlags
     {
-        None = 0,
         HideAndDontSave = 61
     }
 }

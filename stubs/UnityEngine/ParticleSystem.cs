@@ -18,14 +18,14 @@ namespace UnityEngine
         public struct Particle
         {
             public Vector3 position { get; set; }
-            public float lifetime { get; set; }
-            public float startLifetime { get; set; }
+            public float lifetime { get; }
+            public float startLifetime { get; }
         }
 
         private bool _playing;
         private Particle[] _particles = new Particle[0];
 
-        public int maxParticles { get; set; } = 1000;
+        public int maxParticles { get; } = 1000;
         public Color startColor { get; set; } = Color.white;
 
         public bool isPlaying { get { return _playing; } }

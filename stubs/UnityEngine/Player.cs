@@ -32,7 +32,7 @@ namespace UnityEngine
         internal static string scene = "";
         internal static string nextScene;
 
-        /// <summary>Destroys the scene's objects (not DontDestroyOnLoad ones) now and builds the named scene.</summary>
+        /// <summary>Destroys the scene's objects now and builds the named scene.</summary>
         public static void Load(string name)
         {
             Action build;
@@ -42,7 +42,7 @@ namespace UnityEngine
                 return;
             }
             foreach (GameObject g in objects.ToArray())
-                if (g.transform.p is null && !g.prefab && !g.keep) Kill(g);
+                if (g.transform.p is null && !g.prefab) Kill(g);
             scene = name;
             build();
         }

@@ -32,11 +32,5 @@ namespace UnityEngine
         public float yMax { get { return y + height; } }
 
         public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture,
-                "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
-        }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's renderers and MeshFilter (Unity engine, not available here): plain
-// components that keep their mesh, material and sorting order and draw nothing. Materials are
-// missing art, so a renderer with none set answers a blank one.
+// components that keep their mesh and sorting order and draw nothing. Materials are missing art, so
+// a renderer answers a blank one.
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -14,7 +14,6 @@ namespace UnityEngine
                 if (_sharedMaterial == null) _sharedMaterial = new Material();
                 return _sharedMaterial;
             }
-            set { _sharedMaterial = value; }
         }
 
         // Unity copies the shared material into the renderer's own on first use; here the one
@@ -51,7 +50,6 @@ namespace UnityEngine
         public Mesh sharedMesh
         {
             get { return mesh; }
-            set { mesh = value; }
         }
     }
 }

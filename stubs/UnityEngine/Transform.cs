@@ -1,12 +1,11 @@
 // Stand-in for UnityEngine's Transform (Unity engine, not available here): the object tree (parent,
 // children, Find) and plain local position, rotation and scale. The world position is the parent's
 // position plus the local one; rotation and scale are kept, not composed.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform p;
         internal readonly List<Transform> children = new List<Transform>();
@@ -30,13 +29,7 @@ namespace UnityEngine
             set { localPosition = p is null ? value : value - p.position; }
         }
 
-        public Transform parent
-        {
-            get { return p; }
-            set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform parent) { SetParent(parent, true); }
+        public Transform parent { get { return p; } }
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -67,7 +60,5 @@ namespace UnityEngine
         {
             foreach (Transform child in children.ToArray()) child.SetParent(null, true);
         }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
 }

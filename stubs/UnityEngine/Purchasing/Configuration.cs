@@ -23,7 +23,7 @@ namespace UnityEngine.Purchasing
     }
 
     // Product ids per store name, filled by collection initialisers: { id, storeName }.
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    public class IDs : IEnumerable
     {
         private readonly Dictionary<string, string> _ids = new Dictionary<string, string>();
 
@@ -39,7 +39,6 @@ namespace UnityEngine.Purchasing
             return _ids.TryGetValue(store, out id) ? id : null;
         }
 
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return _ids.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return _ids.GetEnumerator(); }
     }
 
@@ -48,16 +47,13 @@ namespace UnityEngine.Purchasing
         internal class Entry
         {
             public string id;
-            public ProductType type;
             public IDs storeIDs;
         }
 
-        // Keeps the public key it is given; nothing checks receipts with it here.
+        // Nothing checks receipts here, so the public key it is given is not kept.
         private class GooglePlayConfiguration : IGooglePlayConfiguration
         {
-            public string publicKey;
-
-            public void SetPublicKey(string key) { publicKey = key; }
+            public void SetPublicKey(string key) { }
         }
 
         internal readonly List<Entry> entries = new List<Entry>();
@@ -74,7 +70,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            entries.Add(new Entry { id = id, type = type, storeIDs = storeIDs });
+            entries.Add(new Entry { id = id, storeIDs = storeIDs });
             return this;
         }
 

@@ -4,8 +4,7 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable = 0,
-        NonConsumable = 1,
-        Subscription = 2
+        NonConsumable = 1
     }
 
     public enum InitializationFailureReason
@@ -17,7 +16,6 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseProcessingResult
     {
-        Complete = 0,
         Pending = 1
     }
 

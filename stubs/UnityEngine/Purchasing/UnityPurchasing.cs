@@ -24,7 +24,7 @@ namespace UnityEngine.Purchasing
             foreach (ConfigurationBuilder.Entry entry in builder.entries)
             {
                 string storeId = entry.storeIDs != null ? entry.storeIDs.Get(StoreName) : null;
-                ProductDefinition definition = new ProductDefinition(entry.id, storeId ?? entry.id, entry.type);
+                ProductDefinition definition = new ProductDefinition(entry.id, storeId ?? entry.id);
                 ProductMetadata metadata = new ProductMetadata("$0.99", entry.id, entry.id, "USD", 0.99m);
                 products.Add(new Product(definition, metadata));
             }

@@ -19,8 +19,8 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IAchievement
     {
-        string id { get; set; }
-        double percentCompleted { get; set; }
+        string id { get; }
+        double percentCompleted { get; }
     }
 
     public interface ISocialPlatform
