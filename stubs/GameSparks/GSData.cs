@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace GameSparks.Core
@@ -198,23 +199,7 @@ namespace GameSparks.Core
 
 		static void WriteString(StringBuilder builder, string s)
 		{
-			builder.Append('"');
-			foreach (char c in s)
-			{
-				switch (c)
-				{
-					case '"': builder.Append("\\\""); break;
-					case '\\': builder.Append("\\\\"); break;
-					case '\n': builder.Append("\\n"); break;
-					case '\r': builder.Append("\\r"); break;
-					case '\t': builder.Append("\\t"); break;
-					default:
-						if (c < ' ') builder.Append("\\u").Append(((int)c).ToString("x4", CultureInfo.InvariantCulture));
-						else builder.Append(c);
-						break;
-				}
-			}
-			builder.Append('"');
+			builder.Append('"').Append(JsonEncodedText.Encode(s, JavaScriptEncoder.UnsafeRelaxedJsonEscaping).Value).Append('"');
 		}
 
 		public static object Parse(string json)

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 public class JSONObject
@@ -328,35 +329,9 @@ public class JSONObject
 				else builder.Append(n.ToString("R", CultureInfo.InvariantCulture));
 				break;
 			case Type.OBJECT:
-				builder.Append("{");
-				if (list.Count > 0)
-				{
-					if (pretty) builder.Append("\n");
-					for (int k = 0; k < list.Count; k++)
-					{
-						JSONObject obj = list[k];
-						if (obj)
-						{
-							if (pretty) builder.Append('\t', depth);
-							AppendQuoted(builder, keys[k]);
-							builder.Append(":");
-							obj.Stringify(depth, builder, pretty);
-							builder.Append(",");
-							if (pretty) builder.Append("\n");
-						}
-					}
-					if (pretty) builder.Length -= 2;
-					else builder.Length--;
-				}
-				if (pretty && list.Count > 0)
-				{
-					builder.Append("\n");
-					builder.Append('\t', depth - 1);
-				}
-				builder.Append("}");
-				break;
 			case Type.ARRAY:
-				builder.Append("[");
+				bool isObject = type == Type.OBJECT;
+				builder.Append(isObject ? "{" : "[");
 				if (list.Count > 0)
 				{
 					if (pretty) builder.Append("\n");
@@ -365,6 +340,11 @@ public class JSONObject
 						if (list[k])
 						{
 							if (pretty) builder.Append('\t', depth);
+							if (isObject)
+							{
+								AppendQuoted(builder, keys[k]);
+								builder.Append(":");
+							}
 							list[k].Stringify(depth, builder, pretty);
 							builder.Append(",");
 							if (pretty) builder.Append("\n");
@@ -378,7 +358,7 @@ public class JSONObject
 					builder.Append("\n");
 					builder.Append('\t', depth - 1);
 				}
-				builder.Append("]");
+				builder.Append(isObject ? "}" : "]");
 				break;
 			case Type.BOOL:
 				builder.Append(b ? "true" : "false");
@@ -391,28 +371,7 @@ public class JSONObject
 
 	static void AppendQuoted(StringBuilder builder, string s)
 	{
-		builder.Append('"');
-		if (s != null)
-		{
-			foreach (char c in s)
-			{
-				switch (c)
-				{
-					case '"': builder.Append("\\\""); break;
-					case '\\': builder.Append("\\\\"); break;
-					case '\n': builder.Append("\\n"); break;
-					case '\r': builder.Append("\\r"); break;
-					case '\t': builder.Append("\\t"); break;
-					case '\b': builder.Append("\\b"); break;
-					case '\f': builder.Append("\\f"); break;
-					default:
-						if (c < ' ') builder.Append("\\u").Append(((int)c).ToString("x4", CultureInfo.InvariantCulture));
-						else builder.Append(c);
-						break;
-				}
-			}
-		}
-		builder.Append('"');
+		builder.Append('"').Append(JsonEncodedText.Encode(s ?? "", JavaScriptEncoder.UnsafeRelaxedJsonEscaping).Value).Append('"');
 	}
 
 	#endregion
