@@ -54,15 +54,13 @@ namespace MiroLor
         public float value
         {
             get { return _value; }
-            set { SetValue(value); }
-        }
-
-        public void SetValue(float v)
-        {
-            if (_value == v) return;
-            _value = v;
-            Util_PlayerPrefs.SetFloat(_key, v);
-            if (_owner.onChange != null) _owner.onChange();
+            set
+            {
+                if (_value == value) return;
+                _value = value;
+                Util_PlayerPrefs.SetFloat(_key, value);
+                if (_owner.onChange != null) _owner.onChange();
+            }
         }
     }
 
@@ -82,15 +80,13 @@ namespace MiroLor
         public string value
         {
             get { return _value; }
-            set { SetValue(value); }
-        }
-
-        public void SetValue(string v)
-        {
-            if (_value == v) return;
-            _value = v;
-            Util_PlayerPrefs.SetString(_key, v);
-            if (_owner.onChange != null) _owner.onChange();
+            set
+            {
+                if (_value == value) return;
+                _value = value;
+                Util_PlayerPrefs.SetString(_key, value);
+                if (_owner.onChange != null) _owner.onChange();
+            }
         }
     }
 }

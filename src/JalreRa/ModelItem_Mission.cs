@@ -33,8 +33,7 @@ namespace MiroLor.JalreRa
 
         public enum Availability
         {
-            Locked,
-            Available
+            Available = 1
         }
 
         /// <summary>
