@@ -1,92 +1,73 @@
+using System.Collections.Generic;
+
 namespace MiroLor
 {
     /// <summary>
-    /// Values kept on this device under their key (the default when absent); a change raises the
+    /// A value kept on this device under its key (the default when absent); a change raises the
     /// owner's onChange.
     /// </summary>
-    public class ClientIData
+    public abstract class ClientData<T>
     {
         protected readonly Model _owner;
         protected readonly string _key;
-        private int _value;
+        private T _value;
 
-        public ClientIData(Model owner, string key, int def)
+        protected ClientData(Model owner, string key, T def)
         {
             _owner = owner;
             _key = key;
             _value = Read(def);
         }
 
-        public int value
+        public T value
         {
             get { return _value; }
             set { SetValue(value); }
         }
 
-        public void SetValue(int v)
+        public void SetValue(T v)
         {
-            if (_value == v) return;
+            if (EqualityComparer<T>.Default.Equals(_value, v)) return;
             _value = v;
             Write(v);
             if (_owner.onChange != null) _owner.onChange();
         }
-        public void IncValue(int v) { SetValue(_value + v); }
-        public void DecValue(int v) { SetValue(_value - v); }
-        public void MaxValue(int v) { if (v > _value) SetValue(v); }
 
-        protected virtual int Read(int def) { return Util_PlayerPrefs.GetInt(_key, def); }
-        protected virtual void Write(int v) { Util_PlayerPrefs.SetInt(_key, v); }
+        protected abstract T Read(T def);
+        protected abstract void Write(T v);
     }
 
-    public class ClientFData
+    public class ClientIData : ClientData<int>
     {
-        private readonly Model _owner;
-        private readonly string _key;
-
-        public ClientFData(Model owner, string key, float def)
+        public ClientIData(Model owner, string key, int def) : base(owner, key, def)
         {
-            _owner = owner;
-            _key = key;
-            _value = Util_PlayerPrefs.GetFloat(key, def);
         }
 
-        private float _value;
-        public float value
-        {
-            get { return _value; }
-            set
-            {
-                if (_value == value) return;
-                _value = value;
-                Util_PlayerPrefs.SetFloat(_key, value);
-                if (_owner.onChange != null) _owner.onChange();
-            }
-        }
+        public void IncValue(int v) { SetValue(value + v); }
+        public void DecValue(int v) { SetValue(value - v); }
+        public void MaxValue(int v) { if (v > value) SetValue(v); }
+
+        protected override int Read(int def) { return Util_PlayerPrefs.GetInt(_key, def); }
+        protected override void Write(int v) { Util_PlayerPrefs.SetInt(_key, v); }
     }
 
-    public class ClientSData
+    public class ClientFData : ClientData<float>
     {
-        private readonly Model _owner;
-        private readonly string _key;
-
-        public ClientSData(Model owner, string key, string def)
+        public ClientFData(Model owner, string key, float def) : base(owner, key, def)
         {
-            _owner = owner;
-            _key = key;
-            _value = Util_PlayerPrefs.GetString(key, def);
         }
 
-        private string _value;
-        public string value
+        protected override float Read(float def) { return Util_PlayerPrefs.GetFloat(_key, def); }
+        protected override void Write(float v) { Util_PlayerPrefs.SetFloat(_key, v); }
+    }
+
+    public class ClientSData : ClientData<string>
+    {
+        public ClientSData(Model owner, string key, string def) : base(owner, key, def)
         {
-            get { return _value; }
-            set
-            {
-                if (_value == value) return;
-                _value = value;
-                Util_PlayerPrefs.SetString(_key, value);
-                if (_owner.onChange != null) _owner.onChange();
-            }
         }
+
+        protected override string Read(string def) { return Util_PlayerPrefs.GetString(_key, def); }
+        protected override void Write(string v) { Util_PlayerPrefs.SetString(_key, v); }
     }
 }
