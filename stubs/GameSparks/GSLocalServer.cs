@@ -85,17 +85,10 @@ namespace GameSparks.Core
 		/// GS goes back to not available and not signed in (its handlers stay set).</summary>
 		public static void Reset()
 		{
-			_accounts.Clear();
-			_queue.Clear();
-			_matchmaking.Clear();
-			_userCount = 0;
-			_deviceCount = 0;
-			_current = null;
+			Drop();
 			_loaded = true;
 			_dirty = false;
 			if (File.Exists(FilePath)) File.Delete(FilePath);
-			GS.ResetState();
-			GameSparks.RT.GameSparksRTUnity.ResetSessions();
 		}
 
 		/// <summary>As a new run of the game on this machine: GS goes back to not available and not
@@ -104,13 +97,19 @@ namespace GameSparks.Core
 		public static void Restart()
 		{
 			if (_dirty) Save();
+			Drop();
+			_loaded = false;
+		}
+
+		// Forgets the players, pending answers, matchmaking records and sessions held in memory.
+		static void Drop()
+		{
 			_accounts.Clear();
 			_queue.Clear();
 			_matchmaking.Clear();
 			_userCount = 0;
 			_deviceCount = 0;
 			_current = null;
-			_loaded = false;
 			GS.ResetState();
 			GameSparks.RT.GameSparksRTUnity.ResetSessions();
 		}
