@@ -44,13 +44,7 @@ namespace MiroLor.JalreRa.MapMaker
 
 			public float ValueSingle
 			{
-				get
-				{
-					float result;
-					if( float.TryParse( Value, NumberStyles.Float, CultureInfo.InvariantCulture, out result ))
-						return result;
-					return 0f;
-				}
+				get { return ToSingle( Value ); }
 			}
 
 			/// <summary>
@@ -76,14 +70,17 @@ namespace MiroLor.JalreRa.MapMaker
 				get
 				{
 					string[] parts = Value.Trim( ' ', '(', ')', '[', ']' ).Split( new char[] { ' ', ',', ';', '\t' }, StringSplitOptions.RemoveEmptyEntries );
-					float x = 0f;
-					float y = 0f;
-					if( parts.Length > 0 )
-						float.TryParse( parts[ 0 ], NumberStyles.Float, CultureInfo.InvariantCulture, out x );
-					if( parts.Length > 1 )
-						float.TryParse( parts[ 1 ], NumberStyles.Float, CultureInfo.InvariantCulture, out y );
-					return new Vector2( x, y );
+					return new Vector2( parts.Length > 0 ? ToSingle( parts[ 0 ] ) : 0f, parts.Length > 1 ? ToSingle( parts[ 1 ] ) : 0f );
 				}
+			}
+
+			/// <summary>
+			/// A number in the invariant culture; anything else gives 0.
+			/// </summary>
+			private static float ToSingle( string text )
+			{
+				float result;
+				return float.TryParse( text, NumberStyles.Float, CultureInfo.InvariantCulture, out result ) ? result : 0f;
 			}
 		}
 
