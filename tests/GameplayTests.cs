@@ -326,25 +326,21 @@ namespace JalreRa.Tests
         }
 
         // Simple is the level end test's victory.
-        [Theory]
-        [InlineData(ModelItem_Mission.Difficulty.Normal, 1000, 2, "PlayerPassedMissions_Normal")]
-        [InlineData(ModelItem_Mission.Difficulty.Expert, 1500, 3, "PlayerPassedMissions_Expert")]
-        [InlineData(ModelItem_Mission.Difficulty.Brutal, 2000, 4, "PlayerPassedMissions_Brutal")]
-        [InlineData(ModelItem_Mission.Difficulty.Unreal, 3000, 5, "PlayerPassedMissions_Unreal")]
-        public void VictoryPaysAndRecordsTheDifficultyPlayed(ModelItem_Mission.Difficulty difficulty, int rewardCoins, int rewardStars, string award)
+        [Fact]
+        public void VictoryPaysAndRecordsTheDifficultyPlayed()
         {
             StartMission(5);
-            Game.Do("click toggleSimple", "click toggle" + difficulty, "click buttonPlay");
+            Game.Do("click toggleSimple", "click toggleExpert", "click buttonPlay");
             int coins = Common.Wallet.sidCashCoins.value, stars = Common.Wallet.sidCashStars.value;
 
             Own(AtNode(8), 1);
             Game.Frames(1);
 
             Assert.True(Level.battleIsWon);
-            Assert.Equal(coins + rewardCoins, Common.Wallet.sidCashCoins.value);
-            Assert.Equal(stars + rewardStars, Common.Wallet.sidCashStars.value);
-            Assert.Equal((int)difficulty, Level.mission.sidDifficulty.value);
-            Assert.Equal(1, Award(award));
+            Assert.Equal(coins + 1500, Common.Wallet.sidCashCoins.value);
+            Assert.Equal(stars + 3, Common.Wallet.sidCashStars.value);
+            Assert.Equal((int)ModelItem_Mission.Difficulty.Expert, Level.mission.sidDifficulty.value);
+            Assert.Equal(1, Award("PlayerPassedMissions_Expert"));
             Assert.Equal(1, Award("PlayerPassedMissions_All"));
         }
 

@@ -64,23 +64,11 @@ namespace JalreRa.Tests
                 "<BZNodeLevel><Number>0</Number><Name>Home</Name><Layer>1</Layer><Pos>-320 40</Pos><Size>16 16</Size>" +
                 "<Safe>true</Safe><Hidden>false</Hidden><Edge>1</Edge><Edge>2</Edge></BZNodeLevel>" +
                 "<BZDecor><Name>Tree</Name><Pos>5 5</Pos></BZDecor>" +
-                "<BZNodeLevel><Number>1</Number><Point>(10, -20)</Point><Radius>12</Radius><Edge>0</Edge></BZNodeLevel>" +
+                "<BZNodeLevel><Number>1</Number><Point>10, -20</Point><Radius>12</Radius><Hidden>1</Hidden><Edge>0</Edge></BZNodeLevel>" +
                 "</Level>"));
 
             // Writing it back is the same ToJSON as for a JSON level (LevelReadAndWrittenBackReadsTheSame).
-            Assert.Equal(new[] { "0 L1 (-320, 40) (16, 16) safe:True hidden:False edges:1,2", "1 L0 (10, -20) (12, 12) safe:False hidden:False edges:0" }, Describe(level));
-        }
-
-        [Theory]
-        [InlineData("<Number>7</Number><Pos>10,20</Pos><Safe>yes</Safe><Hidden>0</Hidden>", "7 L0 (10, 20) (1, 1) safe:True hidden:False edges:")]
-        [InlineData("<Number>7.9</Number><Pos>[ -1.5 ; 2 ]</Pos><Safe>TRUE</Safe><Hidden>1</Hidden>", "7 L0 (-1.5, 2) (1, 1) safe:True hidden:True edges:")]
-        [InlineData("<Number>x</Number><Pos>4</Pos><Safe>no</Safe><Hidden>false</Hidden><Edge>3.0</Edge>", "0 L0 (4, 0) (1, 1) safe:False hidden:False edges:3")]
-        public void SFParserValuesAsTheMapMakerReadsThem(string values, string node)
-        {
-            Game.Fresh();
-            var level = new Model_Level(new TextAsset("<Level><BZNodeLevel>" + values + "</BZNodeLevel></Level>"));
-
-            Assert.Equal(new[] { node }, Describe(level));
+            Assert.Equal(new[] { "0 L1 (-320, 40) (16, 16) safe:True hidden:False edges:1,2", "1 L0 (10, -20) (12, 12) safe:False hidden:True edges:0" }, Describe(level));
         }
 
         // A model holding no level yet (the name matches no asset).

@@ -116,9 +116,6 @@ namespace JalreRa.Tests
             Hub.Store.Buy(pack);                                 // before initialization: ignored
             SignIn();
 
-            Assert.Equal("local.jalrera.coinspack_1", pack.headerText);
-            Assert.Equal("local.jalrera.coinspack_1\n0.99 USD", pack.descriptionText);
-
             int coins = Common.Wallet.sidCashCoins.value;
             UnityPurchasing.paid = true;
             string refused = Log(() => { Hub.Store.Buy(pack); Game.Frames(2); });

@@ -28,18 +28,9 @@ namespace MiroLor.JalreRa.MapMaker
 			public string Name;
 			public string Value;
 
-			/// <summary>
-			/// A whole number; a fractional text is truncated, anything else gives 0.
-			/// </summary>
 			public int ValueInt32
 			{
-				get
-				{
-					int result;
-					if( int.TryParse( Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result ))
-						return result;
-					return ( int )ValueSingle;
-				}
+				get { return int.Parse( Value, NumberStyles.Integer, CultureInfo.InvariantCulture ); }
 			}
 
 			public float ValueSingle
@@ -48,39 +39,35 @@ namespace MiroLor.JalreRa.MapMaker
 			}
 
 			/// <summary>
-			/// "true", "yes" or a non-zero number (any case) is true.
+			/// "true" or "false" (any case), or a number: non-zero is true.
 			/// </summary>
 			public bool ValueBoolean
 			{
 				get
 				{
-					string text = Value.Trim().ToLowerInvariant();
-					if( text == "true" || text == "yes" )
-						return true;
-					return ValueSingle != 0f;
+					bool result;
+					return bool.TryParse( Value, out result ) ? result : ValueSingle != 0f;
 				}
 			}
 
 			/// <summary>
-			/// Two numbers split by spaces, commas or semicolons, optionally in brackets: "10 20",
-			/// "10,20", "(10, 20)". A missing number is 0.
+			/// Two numbers split by a space or a comma: "10 20", "10, 20".
 			/// </summary>
 			public Vector2 ValueVector2
 			{
 				get
 				{
-					string[] parts = Value.Trim( ' ', '(', ')', '[', ']' ).Split( new char[] { ' ', ',', ';', '\t' }, StringSplitOptions.RemoveEmptyEntries );
-					return new Vector2( parts.Length > 0 ? ToSingle( parts[ 0 ] ) : 0f, parts.Length > 1 ? ToSingle( parts[ 1 ] ) : 0f );
+					string[] parts = Value.Split( new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries );
+					return new Vector2( ToSingle( parts[ 0 ] ), ToSingle( parts[ 1 ] ));
 				}
 			}
 
 			/// <summary>
-			/// A number in the invariant culture; anything else gives 0.
+			/// A number in the invariant culture.
 			/// </summary>
 			private static float ToSingle( string text )
 			{
-				float result;
-				return float.TryParse( text, NumberStyles.Float, CultureInfo.InvariantCulture, out result ) ? result : 0f;
+				return float.Parse( text, NumberStyles.Float, CultureInfo.InvariantCulture );
 			}
 		}
 
