@@ -59,6 +59,17 @@ namespace Host
                     foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
                         Console.WriteLine(label.name + ": " + label.text);
                     break;
+                case "internet":
+                    Application.internetReachability = cmd[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+                    break;
+                case "focus":
+                    bool focus = cmd[1] == "on";
+                    foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+                    {
+                        t.gameObject.SendMessage("OnApplicationFocus", focus);
+                        t.gameObject.SendMessage("OnApplicationPause", !focus);
+                    }
+                    break;
                 case "quit":
                     return false;
                 default:

@@ -38,8 +38,7 @@ namespace JalreRa.Tests
             Assert.Contains("ServiceStore::OnPurchaseFailed " + Product("LevelPack_1_Plus").ID, log);
             Assert.Equal((0, 0, coins), (Product("LevelPack_1_Plus").sidCounter.value, Common.Wallet.sidLevelPack1.value, Common.Wallet.sidCashCoins.value));
 
-            Application.internetReachability = NetworkReachability.NotReachable;
-            Game.Frames(30);
+            Game.Do("internet off", "frames 30");
             Assert.False(shop.activeCurrent);
             Assert.Equal("DialogBox_Header_InternetStatusFail", Dialog().labelHeader.text);
             Assert.Equal("Button_ShopWarning", Dialog().spriteIcon.spriteName);

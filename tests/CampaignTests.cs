@@ -196,8 +196,7 @@ namespace JalreRa.Tests
             Assert.True(navigator.buttonShopOn.gameObject.activeSelf);
             Assert.False(navigator.buttonShopOff.gameObject.activeSelf);
 
-            Application.internetReachability = NetworkReachability.NotReachable;
-            Game.Frames(31);
+            Game.Do("internet off", "frames 31");
             Assert.False(navigator.buttonShopOn.gameObject.activeSelf);
             Assert.True(navigator.buttonShopOff.gameObject.activeSelf);
         }
