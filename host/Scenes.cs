@@ -2,6 +2,8 @@
 // ContextView for. Each builds the views that its ContextView binds (and the dialog box), the
 // components that the code fetches from them, the list prefabs and the clip events, then the
 // ContextView last. Everything else is a blank placeholder (UnityEngine.Player.Fill).
+// Toggle groups (one choice at a time): the map's mission toggles (one current mission) and the
+// briefing's five difficulty toggles.
 using System;
 using MiroLor.JalreRa;
 using MiroLor.JalreRa.Campaign;
@@ -37,7 +39,7 @@ namespace Host
         static void Campaign()
         {
             Panel<MiroLor.JalreRa.Campaign.ViewPanel_Navigator>(v => { v.activeAnytime = true; v.gameObject.AddComponent<AudioSource>(); v.itemWalletCurrencyStars.currency = Model_Wallet.Currency.Stars; });
-            Panel<ViewPanel_Map>(v => { Prefab<ItemButton_Mission>(ref v.itemPrefab); v.itemList.AddComponent<UICenterOnChild>(); });
+            Panel<ViewPanel_Map>(v => { Prefab<ItemButton_Mission>(ref v.itemPrefab); v.itemPrefab.GetComponent<ItemButton_Mission>().toggle.group = 1; v.itemList.AddComponent<UICenterOnChild>(); });
             Panel<ViewPanel_Authors>();
             Panel<ViewPanel_Awards>(v => { Prefab<Item_Award>(ref v.itemPrefab); List(v.itemList); });
             Panel<ViewPanel_Heroes>(v => { Prefab<Item_Hero>(ref v.itemPrefab); List(v.itemList); });
@@ -72,7 +74,10 @@ namespace Host
             Panel<ViewPanel_LevelStart>(v =>
             {
                 foreach (UIToggle toggle in new[] { v.toggleSimple, v.toggleNormal, v.toggleExpert, v.toggleBrutal, v.toggleUnreal })
+                {
                     toggle.tween.gameObject.AddComponent<UISprite>();
+                    toggle.group = 2;
+                }
             });
             Panel<ViewPanel_LevelEnd>(v =>
             {

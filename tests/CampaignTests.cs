@@ -215,6 +215,7 @@ namespace JalreRa.Tests
             Assert.True(Mission(1).toggle.value);
 
             Click(Mission(3).toggle);
+            Assert.False(Mission(1).toggle.value);
             Assert.Equal(3, Common.Missions.currMissionNum);
             Assert.StartsWith("#3 - ", Game.Find<ViewPanel_Navigator>().itemMissionInfo.labelInfo.text);
 

@@ -64,7 +64,9 @@ namespace JalreRa.Tests
             Assert.Equal("Label_Briefing #5", Game.Find<ViewPanel_LevelStart>().labelHeader.text);
             Assert.True(Level.battleIsPaused);
 
-            Game.Do("click toggleSimple", "click toggleExpert");
+            // Simple is preselected; the difficulty toggles are one group, and a second click leaves Expert on.
+            Game.Do("click toggleExpert", "click toggleExpert");
+            Assert.False(Game.Find<ViewPanel_LevelStart>().toggleSimple.value);
             Assert.Contains("reward 1500", Game.Find<ViewPanel_LevelStart>().labelStatus.text);
             Game.Do("click buttonPlay", "frames 1");
 
@@ -330,7 +332,7 @@ namespace JalreRa.Tests
         public void VictoryPaysAndRecordsTheDifficultyPlayed()
         {
             StartMission(5);
-            Game.Do("click toggleSimple", "click toggleExpert", "click buttonPlay");
+            Game.Do("click toggleExpert", "click buttonPlay");
             int coins = Common.Wallet.sidCashCoins.value, stars = Common.Wallet.sidCashStars.value;
 
             Own(AtNode(8), 1);

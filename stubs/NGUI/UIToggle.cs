@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIToggle (NGUI toolkit, not available here). A click is NGUI's OnClick
 // message: gameObject.SendMessage("OnClick") flips value. A changed value runs onChange with
-// UIToggle.current set.
+// UIToggle.current set. Toggles of one non-zero group are a radio group: switching one on
+// switches the other active ones off, and a click on the one that is on leaves it on.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,6 +13,8 @@ public class UIToggle : MonoBehaviour
 
 	public UITweener tween;
 
+	public int group = 0;
+
 	[SerializeField] protected bool mIsActive = false;
 
 	public bool value
@@ -20,6 +23,9 @@ public class UIToggle : MonoBehaviour
 		set
 		{
 			if (mIsActive == value) return;
+			if (value && group != 0)
+				foreach (UIToggle other in FindObjectsOfType<UIToggle>())
+					if (other != this && other.group == group) other.value = false;
 			mIsActive = value;
 
 			if (current == null)
@@ -33,6 +39,6 @@ public class UIToggle : MonoBehaviour
 
 	void OnClick ()
 	{
-		if (enabled) value = !value;
+		if (enabled && !(value && group != 0)) value = !value;
 	}
 }
