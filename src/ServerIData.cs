@@ -1,13 +1,15 @@
 using System;
 using GameSparks.Api.Requests;
+using GameSparks.Core;
 
 namespace MiroLor
 {
     /// <summary>
     /// A value kept in the signed prefs under its key (the default when absent) and synced with
-    /// the player's cloud copy; a change raises the owner's onChange. Each field registers with the
-    /// static hooks that the cloud services call: Get loads the cloud values, Put sends the local
-    /// ones, Uni keeps the higher of the two on both sides and Def restores the defaults.
+    /// the player's cloud copy; a change raises the owner's onChange and, while the player is
+    /// signed in to the backend, is sent to the cloud copy as Put sends it. Each field registers
+    /// with the static hooks that the cloud services call: Get loads the cloud values, Put sends the
+    /// local ones, Uni keeps the higher of the two on both sides and Def restores the defaults.
     /// </summary>
     public class ServerIData : ClientIData
     {
@@ -33,7 +35,7 @@ namespace MiroLor
         }
 
         protected override int Read(int def) { return Util_PlayerPrefsMD5.GetInt(_key, def); }
-        protected override void Write(int v) { Util_PlayerPrefsMD5.SetInt(_key, v); }
+        protected override void Write(int v) { Util_PlayerPrefsMD5.SetInt(_key, v); if (GS.Authenticated) Put(); }
 
         private void Get()
         {

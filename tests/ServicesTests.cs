@@ -42,8 +42,10 @@ namespace JalreRa.Tests
             SignIn();
             string player = GS.GSPlatform.UserId;
             int coins = Common.Wallet.sidCashCoins.value;
-            // The local copy falls behind; only the server's copy can bring the coins back.
-            Util_PlayerPrefsMD5.SetInt("Wallet.CashCoins", 0);
+            // Coins spent while signed in reach the cloud copy, so the next sign-in's merge keeps them spent.
+            Game.Do("click buttonHeroes", "frames 1", "click buttonSkillUp", "frames 1", "click buttonAccept", "frames 1");
+            Assert.True(Common.Wallet.sidCashCoins.value < coins);
+            coins = Common.Wallet.sidCashCoins.value;
 
             Restart();
             SignIn();
@@ -62,22 +64,22 @@ namespace JalreRa.Tests
             Assert.Equal(ServerIData.onPutPlayerPrefsCounter, Cloud().BaseData.Count);
 
             Common.Wallet.sidCashStars.value = 7;
+            SetCloud("Wallet.CashStars", 3);
             Hub.Cloud.PutPlayerPrefs();
             Game.Frames(1);
             Assert.Equal(7, Cloud().GetInt("Wallet.CashStars"));
 
-            Common.Wallet.sidCashStars.value = 3;
+            SetCloud("Wallet.CashStars", 9);
             Hub.Cloud.GetPlayerPrefs();
             Game.Frames(1);
-            Assert.Equal(7, Common.Wallet.sidCashStars.value);
+            Assert.Equal(9, Common.Wallet.sidCashStars.value);
 
-            Common.Wallet.sidCashStars.value = 9;
-            Common.Wallet.sidCashCoins.value = 5;
+            SetCloud("Wallet.CashStars", 2);
+            SetCloud("Wallet.CashCoins", coins + 5);
             Hub.Cloud.UniPlayerPrefs();
             Game.Frames(2);
             Assert.Equal(9, Cloud().GetInt("Wallet.CashStars"));
-            Assert.Equal(coins, Common.Wallet.sidCashCoins.value);
-            Assert.Equal(coins, Cloud().GetInt("Wallet.CashCoins"));
+            Assert.Equal(coins + 5, Common.Wallet.sidCashCoins.value);
 
             Hub.Cloud.DelPlayerPrefs();
             Game.Frames(1);
@@ -254,6 +256,12 @@ namespace JalreRa.Tests
         }
 
         static GSData Cloud() { return GSLocalServer.GetSavedData("PlayerPrefs"); }
+
+        // The cloud copy changed from elsewhere (another device of the player's).
+        static void SetCloud(string key, int value)
+        {
+            new GameSparks.Api.Requests.LogEventRequest().SetEventKey("PlayerPrefs_Put").SetEventAttribute(key, value).Send(r => { });
+        }
 
         static string Log(Action run)
         {
