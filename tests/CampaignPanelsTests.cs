@@ -40,7 +40,7 @@ namespace JalreRa.Tests
 
             Game.Do("internet off", "frames 30");
             Assert.False(shop.activeCurrent);
-            Assert.Equal("DialogBox_Header_InternetStatusFail", Dialog().labelHeader.text);
+            Assert.Equal(Localization.Get("DialogBox_Header_InternetStatusFail"), Dialog().labelHeader.text);
             Assert.Equal("Button_ShopWarning", Dialog().spriteIcon.spriteName);
         }
 
@@ -77,7 +77,7 @@ namespace JalreRa.Tests
 
             Common.Heroes.currentHero.sidCurrentSkill.value = 3;
             Game.Do("click buttonReset", "frames 1");
-            Assert.Equal("DialogBox_Header_GameProgressReset", Dialog().labelHeader.text);
+            Assert.Equal(Localization.Get("DialogBox_Header_GameProgressReset"), Dialog().labelHeader.text);
             Assert.Equal(3, Common.Heroes.currentHero.sidCurrentSkill.value);
 
             Game.Do("click buttonAccept", "frames 1");
@@ -108,7 +108,7 @@ namespace JalreRa.Tests
             Game.Do("click buttonInfo", "frames 1");
 
             Item_Note[] items = Game.Find<ViewPanel_Notes>().itemList.GetComponentsInChildren<Item_Note>();
-            Assert.Equal(new[] { "NoteText_SkillArmyArmor", "NoteText_SkillBuildingArmor", "NoteText_SkillWarEnergy" }, items.Select(i => i.labelText1.text));
+            Assert.Equal(new[] { Localization.Get("NoteText_SkillArmyArmor"), Localization.Get("NoteText_SkillBuildingArmor"), Localization.Get("NoteText_SkillWarEnergy") }, items.Select(i => i.labelText1.text));
             Assert.Equal("Icon_HeroSkill_Marauder", items[2].spriteIcon2.spriteName);
         }
 
@@ -123,7 +123,7 @@ namespace JalreRa.Tests
             Game.Do("click buttonPlay", "frames 1");
 
             ViewPanel_DialogBox dialog = Dialog();
-            Assert.Equal(("DialogBox_Header_LevelPack_1", "DialogBox_Message_LevelPack_1", "Button_CoinsPack_4"), (dialog.labelHeader.text, dialog.labelMessage.text, dialog.spriteIcon.spriteName));
+            Assert.Equal((Localization.Get("DialogBox_Header_LevelPack_1"), Localization.Get("DialogBox_Message_LevelPack_1"), "Button_CoinsPack_4"), (dialog.labelHeader.text, dialog.labelMessage.text, dialog.spriteIcon.spriteName));
             Assert.Equal(new[] { true, true, false }, new[] { dialog.buttonAccept, dialog.buttonReject, dialog.buttonVerify }.Select(b => b.gameObject.activeInHierarchy));
 
             Game.Do("click " + button, "frames 1");

@@ -53,12 +53,12 @@ namespace JalreRa.Tests
 
         static Item_Hero Hero(string name)
         {
-            return UnityEngine.Object.FindObjectsOfType<Item_Hero>().Single(i => i.labelHeader.text == "HeroTitle_Header_" + name);
+            return UnityEngine.Object.FindObjectsOfType<Item_Hero>().Single(i => i.labelHeader.text == Localization.Get("HeroTitle_Header_" + name));
         }
 
         static Item_Award Award(ModelItem_Award.Counters counter)
         {
-            return UnityEngine.Object.FindObjectsOfType<Item_Award>().Single(i => i.labelHeader.text == "AwardHeader_" + counter);
+            return UnityEngine.Object.FindObjectsOfType<Item_Award>().Single(i => i.labelHeader.text == Localization.Get("AwardHeader_" + counter));
         }
 
         // The host's click, on one object of a list whose items share their names.
@@ -77,7 +77,7 @@ namespace JalreRa.Tests
             Game.Frames(1);
 
             Assert.Equal(1, Common.Player.sidEventFirstLaunch.value);
-            Assert.Equal("DialogBox_Header_SpecialGift", DialogHeader());
+            Assert.Equal(Localization.Get("DialogBox_Header_SpecialGift"), DialogHeader());
             Assert.Equal(10100, Common.Wallet.sidCashCoins.value);
             Assert.Equal(25, Common.Wallet.sidCashStars.value);
 
@@ -95,7 +95,7 @@ namespace JalreRa.Tests
         [Theory]
         [InlineData(1, 0, "DialogBox_Header_SpecialPack_Sale", -1)]
         [InlineData(0, 3, "DialogBox_Header_SpecialPack_Help", 0)]
-        public void SpecialPackDialogLeadsToTheShop(int sale, int help, string header, int saleAfter)
+        public void SpecialPackDialogLeadsToTheShop(int sale, int help, string headerKey, int saleAfter)
         {
             Relaunch(() =>
             {
@@ -103,7 +103,7 @@ namespace JalreRa.Tests
                 Common.Player.sidEventSpecialPackHelp.value = help;
             });
 
-            Assert.Equal(header, DialogHeader());
+            Assert.Equal(Localization.Get(headerKey), DialogHeader());
             Game.Do("click buttonVerify");
 
             Assert.Equal(new[] { "ViewPanel_Navigator", "ViewPanel_Products" }, Shown());
@@ -173,7 +173,7 @@ namespace JalreRa.Tests
             FreshCampaign();
 
             Game.Do("key Escape", "frames 1");
-            Assert.Equal("DialogBox_Header_GameExit", DialogHeader());
+            Assert.Equal(Localization.Get("DialogBox_Header_GameExit"), DialogHeader());
             Assert.False(Player.quit);
             Game.Do("click buttonReject");
             Assert.Equal(new[] { "ViewPanel_Navigator", "ViewPanel_Map" }, Shown());
@@ -235,7 +235,7 @@ namespace JalreRa.Tests
             Click(Mission(22).button);
             Game.Frames(1);
             Assert.Equal("Campaign", Game.Scene);
-            Assert.Equal("DialogBox_Header_LevelPack_1", DialogHeader());
+            Assert.Equal(Localization.Get("DialogBox_Header_LevelPack_1"), DialogHeader());
             Assert.Equal(2, Game.Find<ViewPanel_Map>().GetComponent<Animator>().GetInteger("State"));   // blurred
 
             Game.Do("click buttonAccept");
@@ -252,7 +252,7 @@ namespace JalreRa.Tests
             Item_Hero knight = Hero("Knight");
 
             Click(knight.buttonSkillUp);
-            Assert.Equal("Skill_Header_ArmyArmor", DialogHeader());
+            Assert.Equal(Localization.Get("Skill_Header_ArmyArmor"), DialogHeader());
             Assert.Equal(new[] { "ViewPanel_Navigator", "ViewPanel_DialogBox" }, Shown());
             Assert.Equal(0, Common.Heroes.GetItem("Knight").sidCurrentSkill.value);
 
@@ -273,7 +273,7 @@ namespace JalreRa.Tests
             Game.Do("click buttonHeroes");
 
             Click(Hero("Knight").buttonBoostUp);
-            Assert.Equal("DialogBox_Header_NoMoney", DialogHeader());
+            Assert.Equal(Localization.Get("DialogBox_Header_NoMoney"), DialogHeader());
 
             Game.Do("click buttonAccept");
             Assert.Equal(new[] { "ViewPanel_Navigator", "ViewPanel_Products" }, Shown());

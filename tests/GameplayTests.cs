@@ -61,7 +61,7 @@ namespace JalreRa.Tests
 
             Assert.Equal(8, Level.listOfBuildings.Count);
             Assert.Equal(8, Game.Find<ViewPanel_LevelField>().itemBuildingList.GetComponentsInChildren<Item_Building>(true).Length);
-            Assert.Equal("Label_Briefing #5", Game.Find<ViewPanel_LevelStart>().labelHeader.text);
+            Assert.Equal(Localization.Get("Label_Briefing") + " #5", Game.Find<ViewPanel_LevelStart>().labelHeader.text);
             Assert.True(Level.battleIsPaused);
 
             // Simple is preselected; the difficulty toggles are one group, and a second click leaves Expert on.
@@ -153,7 +153,7 @@ namespace JalreRa.Tests
             Game.Do("click buttonManual");
             Assert.True(Game.Find<ViewPanel_Notes>().activeCurrent);
             Game.Do("click buttonRestart");
-            Assert.Equal("DialogBox_Header_LevelRestart", Game.Find<ViewPanel_DialogBox>().labelHeader.text);
+            Assert.Equal(Localization.Get("DialogBox_Header_LevelRestart"), Game.Find<ViewPanel_DialogBox>().labelHeader.text);
             Game.Do("click buttonReject");
             Assert.True(Game.Find<ViewPanel_Options>().activeCurrent);
             Assert.True(Level.battleIsPaused);
@@ -196,7 +196,7 @@ namespace JalreRa.Tests
             Assert.Equal(Level.humanPlayer.GetCounter(LevelVO_Player.Counters.KilledUnits_All), Award("PlayerKilledUnits_All"));
 
             ViewPanel_LevelEnd end = Game.Find<ViewPanel_LevelEnd>();
-            Assert.Equal("Label_Victory #1", end.labelHeader.text);
+            Assert.Equal(Localization.Get("Label_Victory") + " #1", end.labelHeader.text);
             Game.Frames(70);
             Assert.Equal("Player 1 wins!", end.itemCapturedBuildings.labelResult.text);
 
@@ -213,7 +213,7 @@ namespace JalreRa.Tests
         {
             StartMission(mission);
 
-            Assert.Equal("TutorialText_" + tutorial, Game.Find<ViewPanel_LevelTutorial>().text.text);
+            Assert.Equal(Localization.Get("TutorialText_" + tutorial), Game.Find<ViewPanel_LevelTutorial>().text.text);
             Assert.True(Game.Find<ViewPanel_LevelTutorial>().activeCurrent);
             Assert.Equal(1, Common.Tutorials.GetItem(tutorial).sidCompleted.value);
             Game.Frames(2);
@@ -231,14 +231,14 @@ namespace JalreRa.Tests
         {
             StartMission(3);
             Game.Do("click buttonClose", Tap(AtNode(0)), Tap(AtNode(2)));
-            Assert.Equal("TutorialText_Tutorial_M003_FortShow", Game.Find<ViewPanel_LevelTutorial>().text.text);
+            Assert.Equal(Localization.Get("TutorialText_Tutorial_M003_FortShow"), Game.Find<ViewPanel_LevelTutorial>().text.text);
             Assert.True(Level.battleIsPaused);
 
             // Mission 2: taking node 0 shows tutorial A and counts B as seen, so B never shows.
             StartMission(2);
             Game.Do("click buttonClose", Tap(AtNode(3)), Tap(AtNode(4)), Tap(AtNode(0)));
             RunUntil(() => Level.battleIsPaused, 600);
-            Assert.Equal("TutorialText_Tutorial_M002_MassiveAttack_A", Game.Find<ViewPanel_LevelTutorial>().text.text);
+            Assert.Equal(Localization.Get("TutorialText_Tutorial_M002_MassiveAttack_A"), Game.Find<ViewPanel_LevelTutorial>().text.text);
             Assert.Equal(1, Common.Tutorials.GetItem("Tutorial_M002_MassiveAttack_B").sidCompleted.value);
         }
 
@@ -371,7 +371,7 @@ namespace JalreRa.Tests
             Game.Frames(1);
 
             Assert.True(Level.battleIsLost);
-            Assert.Equal("Label_Defeat #5", Game.Find<ViewPanel_LevelEnd>().labelHeader.text);
+            Assert.Equal(Localization.Get("Label_Defeat") + " #5", Game.Find<ViewPanel_LevelEnd>().labelHeader.text);
             Assert.Equal(1, Award("LevelFailed"));
             Assert.Equal(0, Award("LevelPassed"));
             Assert.Equal(coins, Common.Wallet.sidCashCoins.value);
