@@ -109,6 +109,7 @@ namespace MiroLor
 			{
 				if (AR.HasErrors)
 				{
+					ShadowDebug.Log (cloudType + "::DelPlayerPrefs: Didnt Work");
 				}
 				else
 				{

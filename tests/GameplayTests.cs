@@ -137,6 +137,15 @@ namespace JalreRa.Tests
             Assert.Equal(0, Common.Wallet.sidCashStars.value);
             Assert.Equal(Common.Heroes.GetBoostDuration(Enum_Boosts.ArmySpeed), human.boostTimers[(int)Enum_Boosts.ArmySpeed]);
 
+            // The building boosts: with the charge spent and no star the button greys out, and a
+            // star brings it back.
+            UIButton trophy = Game.Find<Widget_WarTrophy>().buttonUse;
+            Game.Do("click widgetWarTrophy/buttonUse", "click buttonBoostBuildingArmor/buttonUse", "frames 1");
+            Assert.False(trophy.isEnabled);
+            Common.Wallet.sidCashStars.SetValue(1);
+            Game.Frames(1);
+            Assert.True(trophy.isEnabled);
+
             Game.Frames((int)(Common.Heroes.GetBoostDuration(Enum_Boosts.ArmyPower) * 30));
             Assert.Equal(LevelVO_Player.PlayerCurrSkillValue[power], human.armyPower);
             Assert.False(home.fxArmyPowerInc.isPlaying);
@@ -257,6 +266,29 @@ namespace JalreRa.Tests
             LevelVO_Army army = Assert.Single(Level.listOfArmies);
             Assert.Same(ai, army.home);
             Assert.Same(weak, army.target);
+        }
+
+        [Fact]
+        public void AIThatCanTakeNothingGathersItsSurplusInOneBuilding()
+        {
+            StartMission(5, true);
+            Game.Do("click buttonPlay");
+            LevelVO_Building ai = AtNode(8), second = AtNode(6);
+            second.level = 2;
+            Own(second, 2);
+            ai.currentPopulation = ai.limPopulation;
+            second.currentPopulation = second.limPopulation;
+            foreach (LevelVO_Building strong in new[] { AtNode(4), AtNode(5) })
+            {
+                Own(strong, 1);
+                strong.currentPopulation = strong.limPopulation * 5;
+            }
+
+            RunUntil(() => Level.listOfArmies.Any(a => a.playerID == 2), 150);
+
+            LevelVO_Army army = Assert.Single(Level.listOfArmies);
+            Assert.Same(ai, army.home);
+            Assert.Same(second, army.target);
         }
 
         [Fact]

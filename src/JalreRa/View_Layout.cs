@@ -150,11 +150,14 @@ namespace MiroLor.JalreRa
 				return;
 			}
 
-			// The panel is not deactivated here; that happens only when the reverse tween
-			// finishes, so with no tween a hidden panel stays active.
+			// With a tween the panel is deactivated when the reverse tween finishes.
 			if (tweenPanelMain)
 			{
 				tweenPanelMain.PlayReverse();
+			}
+			else
+			{
+				NGUITools.SetActiveSelf(panelMain.gameObject, false);
 			}
 
 			tweenedPanelMain.Dispatch(Layout_TweenState.BeforeHide);
@@ -186,6 +189,10 @@ namespace MiroLor.JalreRa
 			if (tweenPanelHelp)
 			{
 				tweenPanelHelp.PlayReverse();
+			}
+			else
+			{
+				NGUITools.SetActiveSelf(panelHelp.gameObject, false);
 			}
 
 			tweenedPanelHelp.Dispatch(Layout_TweenState.BeforeHide);

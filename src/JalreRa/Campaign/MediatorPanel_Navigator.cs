@@ -88,8 +88,8 @@ namespace MiroLor.JalreRa.Campaign
 
         void OnChangeOptions()
         {
-            // No null check here, unlike OnBind; this assumes audioSourceMusic is set.
-            view.audioSourceMusic.volume = Options.musicVolume.value;
+            if (view.audioSourceMusic)
+                view.audioSourceMusic.volume = Options.musicVolume.value;
             AudioListener.volume         = Options.soundVolume.value;
         }
 

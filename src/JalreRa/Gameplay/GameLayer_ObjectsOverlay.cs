@@ -106,14 +106,14 @@ namespace MiroLor.JalreRa.Gameplay
                 uvs_SpriteInfo.Add(new Vector2(uv.xMax, 1.0f - uv.yMin));
                 uvs_SpriteInfo.Add(new Vector2(uv.xMax, 1.0f - uv.yMax));
 
-                // Indices use the source index i rather than the number of quads added, so they
-                // only match the vertex list while no decor has been skipped before.
-                tris.Add(i * 4 + 0);
-				tris.Add(i * 4 + 1);
-				tris.Add(i * 4 + 2);
-				tris.Add(i * 4);
-				tris.Add(i * 4 + 2);
-				tris.Add(i * 4 + 3);
+                // Indices count the quads added, not the source index i, as skipped decors add none.
+                int q = vertices.Count - 4;
+                tris.Add(q + 0);
+				tris.Add(q + 1);
+				tris.Add(q + 2);
+				tris.Add(q);
+				tris.Add(q + 2);
+				tris.Add(q + 3);
 			}
 			
 			mesh.vertices  = vertices.ToArray();

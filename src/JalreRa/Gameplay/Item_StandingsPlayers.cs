@@ -79,13 +79,12 @@ namespace MiroLor.JalreRa.Gameplay
             }
         }
         /// <summary>
-        /// Negative balances count as zero. _maxCounter is only raised here, never reset, so a
-        /// lower total from an earlier call is kept if Play runs again.
+        /// Negative balances count as zero. _maxCounter starts again from this call's balances.
         /// </summary>
         public void Play(float p1,float p2,float p3,float p4, float time = 1)
         {
             _player1Balance = Mathf.Max(0, p1);
-            _maxCounter = Mathf.Max(_maxCounter, _player1Balance);
+            _maxCounter = _player1Balance;
             _player2Balance = Mathf.Max(0, p2);
             _maxCounter = Mathf.Max(_maxCounter, _player2Balance);
             _player3Balance = Mathf.Max(0, p3);

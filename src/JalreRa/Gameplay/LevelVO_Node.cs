@@ -147,7 +147,7 @@ namespace MiroLor.JalreRa.Gameplay
 					r.Add(new Vector2(1f * width, -0.5f * height));
 					break;
 				case FormationSet.RoundOdd:
-					r.Add(new Vector2(-0.5f * width, -0.5f * height));
+					r.Add(new Vector2(0f * width, -0.5f * height));
 					r.Add(new Vector2(-0.5f * width, 0.5f * height));
 					r.Add(new Vector2(0.5f * width, 0.5f * height));
 					r.Add(new Vector2(-1f * width, -0.5f * height));

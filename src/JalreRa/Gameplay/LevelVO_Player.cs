@@ -925,7 +925,7 @@ namespace MiroLor.JalreRa.Gameplay
                 // Sources are taken best index first and added one at a time. The loop stops when
                 // the source list runs out or when the attack becomes viable, so sources only
                 // stays as large as needed.
-                for (int k = 0; k <= countSources; k++)
+                for (int k = 0; k < countSources; k++)
                 {
                     if (k >= listOfAccum.Count)
                         break;
@@ -1255,9 +1255,9 @@ namespace MiroLor.JalreRa.Gameplay
                 float sumPopulation = GetSumPopulation(building, false);
                 float minPopulation = GetMinPopulation(building, false);
 
-                // Regroup works on own buildings with no surplus over the reserve, leaving out
+                // Regroup works on own buildings with a surplus over the reserve, leaving out
                 // very slow ones (speed below 0.1).
-                if ((int) minPopulation < (int) sumPopulation)
+                if ((int) minPopulation >= (int) sumPopulation)
                     continue;
 
                 if (building.curBuildingSpeed < 0.1f)
@@ -1422,7 +1422,7 @@ namespace MiroLor.JalreRa.Gameplay
                 {
                     LevelVO_Building lvl_building = listOfMyBuildings[j];
 
-                    float needUpgrade = lvl_building.curCostUpgrade + lvl_building.maxPopulation - sumPopulation1;
+                    float needUpgrade = lvl_destitutes.curCostUpgrade + lvl_destitutes.maxPopulation - sumPopulation1;
                     float haveUpgrade = lvl_building.ProjectedArmySize;
 
                     route = lvl_building.GetRoute(lvl_destitutes);
@@ -1731,9 +1731,10 @@ namespace MiroLor.JalreRa.Gameplay
 
             _pfCounters = new List<PrefsFieldInt>();
             // Enum.GetValues returns values in ascending order, so _pfCounters lines up with the
-            // (int) casts used in WriteSave and ClearSave.
+            // (int) casts used in WriteSave and ClearSave; the Count sentinel ends each loop.
             foreach (Counters type in System.Enum.GetValues(typeof(Counters)))
             {
+                if (type == Counters.Count) break;
                 _pfCounters.Add(new PrefsFieldInt(ShadowHelper.ToPrefsKey(type), _counters[(int) type]));
             }
         }
@@ -1747,6 +1748,7 @@ namespace MiroLor.JalreRa.Gameplay
 
             foreach (Counters type in System.Enum.GetValues(typeof(Counters)))
             {
+                if (type == Counters.Count) break;
                 _pfCounters[(int) type].value = _counters[(int) type];
             }
         }
@@ -1760,6 +1762,7 @@ namespace MiroLor.JalreRa.Gameplay
 
             foreach (Counters type in System.Enum.GetValues(typeof(Counters)))
             {
+                if (type == Counters.Count) break;
                 _pfCounters[(int) type].Del();
             }
         }

@@ -85,8 +85,8 @@ namespace MiroLor.JalreRa.Gameplay
 		
 		private void OnChangeOptions()
 		{
-			// Unlike the bind, this runs without checking that the music source exists.
-			view.audioSourceMusic.volume = Common.Options.musicVolume.value;
+			if (view.audioSourceMusic)
+				view.audioSourceMusic.volume = Common.Options.musicVolume.value;
 
 			AudioListener.volume = Common.Options.soundVolume.value;
 		}

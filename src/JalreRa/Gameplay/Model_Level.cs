@@ -1094,7 +1094,7 @@ namespace MiroLor.JalreRa.Gameplay{
                 player.curPopulation            = 0;
                 player.maxPopulation            = 0;
                 player.limPopulation            = 0;
-                player.minBuildingLevel         = 1;
+                player.minBuildingLevel         = LevelVO_Building.MaxLevel;
                 player.midBuildingLevel         = 1;
                 player.maxBuildingLevel         = 1;
                 player.isUnderAttack            = false;

@@ -281,6 +281,7 @@ namespace MiroLor.JalreRa.Gameplay
 			wind.Play();
 			transform.localPosition = new Vector2(ShadowMath.RandomValue(Screen.width) - Screen.width / 2,
 			                                      ShadowMath.RandomValue(Screen.height) - Screen.height / 2);
+			target = transform.localPosition;
 			NextTarget();
 		}
 

@@ -217,8 +217,8 @@ namespace MiroLor.JalreRa.Gameplay
 		}
 
 		/// <summary>
-		/// Starts a silent channel once with the given delay, then only adjusts its volume each
-		/// frame; a null slot is skipped.
+		/// Starts a silent channel once with the given delay in samples at 44.1 kHz, then only
+		/// adjusts its volume each frame; a null slot is skipped.
 		/// </summary>
 		private void UpdateChannel( AudioSource channel, float volume, ulong delay )
 		{
@@ -226,7 +226,7 @@ namespace MiroLor.JalreRa.Gameplay
 			{
 				if( channel.isPlaying == false )
 				{
-					channel.PlayDelayed( delay );
+					channel.PlayDelayed( delay / 44100f );
 				}
 				channel.volume = volume;	
 			}
@@ -252,8 +252,8 @@ namespace MiroLor.JalreRa.Gameplay
 			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.MiddleLeft  ], Level.volumeFactor * panHardLeft  * fgop1, 0 );
 			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.NearLeft    ], Level.volumeFactor * panHardLeft  * fgop2, 0 );
 
-			// Start delays of 0, 500 and 1000 offset the left, centre and right columns so they do
-			// not begin in step.
+			// Start delays of 0, 500 and 1000 samples offset the left, centre and right columns so
+			// they do not begin in step.
 			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.FarCenter   ], Level.volumeFactor * panCenter    * fgop0, 500 );
 			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.MiddleCenter] ,Level.volumeFactor * panCenter    * fgop1, 500 );
 			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.NearCenter  ], Level.volumeFactor * panCenter    * fgop2, 500 );

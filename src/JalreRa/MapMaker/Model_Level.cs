@@ -176,7 +176,7 @@ namespace MiroLor.JalreRa.MapMaker
 						node.edgeList.Add( sfValue.ValueInt32 );
 					}
 					else if( sfValue.Name == "Name" )
-						valueName = sfValue.Value;
+						node.name = sfValue.Value;
 					else if( sfValue.Name == "Layer" )
 						node.layer = sfValue.ValueInt32;
 					else if( sfValue.Name == "Pos" )

@@ -37,7 +37,7 @@ namespace MiroLor.JalreRa.Menu
 
             // A mesh is built only when none is assigned; MarkDynamic suits frequent vertex
             // updates.
-            if (mfBackground && mfBackground.mesh == null)
+            if (mfBackground && mfBackground.sharedMesh == null)
             {
                 mfBackground.mesh = new Mesh();
                 mfBackground.mesh.name = "Background";

@@ -469,8 +469,8 @@ namespace MiroLor.JalreRa.Menu
         }
 
         /// <summary>
-        /// Scale shrinks with distance from the payline: at the full pitch of 160 or more, 1 minus
-        /// 1.2 gives -0.2, so outer cells are flipped.
+        /// Scale shrinks with distance from the payline: centerSlotsScale on it, 1 at the full
+        /// pitch of 160 or more.
         /// </summary>
         private Vector2 GetSlotScale(int gridX, int gridY, SlotItem slotItem)
         {
@@ -478,7 +478,7 @@ namespace MiroLor.JalreRa.Menu
             var slotPos = GetSlotPos(gridX, gridY, slotsAnimOffset[gridX]);
             float maxDist = slotBaseSize.y + margins.y;
             float mult = Mathf.Min(maxDist, (slotPos - posCenter).magnitude);
-            var resultScale = Vector2.one - centerSlotsScale * (mult / maxDist);
+            var resultScale = centerSlotsScale + (Vector2.one - centerSlotsScale) * (mult / maxDist);
             return resultScale;
         }
 
