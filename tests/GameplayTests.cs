@@ -376,6 +376,10 @@ namespace JalreRa.Tests
             Assert.Equal((int)ModelItem_Mission.Difficulty.Expert, Level.mission.sidDifficulty.value);
             Assert.Equal(1, Award("PlayerPassedMissions_Expert"));
             Assert.Equal(1, Award("PlayerPassedMissions_All"));
+
+            // Back, then staying, offers the restart: it plays this mission again, not the next.
+            Game.Do("key Escape", "frames 1", "click buttonReject", "frames 1", "click buttonRestart", "click buttonAccept", "frames 1");
+            Assert.Equal(5, Level.mission.num);
         }
 
         [Fact]

@@ -84,6 +84,10 @@ namespace JalreRa.Tests
             Assert.Equal(7, army.reserved + army.population);
             Assert.Equal(7, target.stupFactor[1]);
 
+            // A second army before the first has left adds its troops to those still waiting.
+            Assert.True(Level.Attack(home, target));
+            Assert.Equal(Level.listOfArmies.Sum(a => a.reserved), home.reservePopulation);
+
             // No people, no army; and no way at all once both middle buildings are the enemy's.
             home.currentPopulation = 1;
             Assert.False(Level.Attack(home, target));
@@ -116,6 +120,11 @@ namespace JalreRa.Tests
             LevelVO_Player.Enemy0CurrSkillValue[(int)Enum_Skills.BuildingSpeed] = 0;
             Game.Frames(1);
             LevelVO_Building home = AtNode(0), neutral = AtNode(2);
+            // An overfull garrison drains into a charge toward the next level, which the captor
+            // does not get.
+            neutral.level = 3;
+            neutral.currentPopulation = neutral.maxPopulation + 30;
+            RunUntil(() => neutral.currentPopulation <= neutral.maxPopulation + 1, 300);
             neutral.currentPopulation = 6.5f;
             float hit = home.curArmyPower / neutral.curBuildingArmor;
             int hits = (int)Math.Ceiling(6.5f / hit);
@@ -131,6 +140,8 @@ namespace JalreRa.Tests
             Assert.Equal(1, neutral.level);
             Assert.Equal(1, Level.humanPlayer.GetCounter(LevelVO_Player.Counters.CapturedBuildings_All));
             Assert.Equal(1, Level.Player(0).GetCounter(LevelVO_Player.Counters.LostBuildings_All));
+            Game.Frames(15);
+            Assert.Equal(1, neutral.level);
         }
 
         [Fact]

@@ -76,7 +76,7 @@ namespace MiroLor.JalreRa.Gameplay
             // Counts the whole incoming army against the target at once, before any unit has
             // spawned.
             target.stupFactor[playerID] += reserved;
-            home.reservePopulation = reserved;
+            home.reservePopulation += reserved;
             factorSpawn = home.curArmySpeed;
             timerSpawn = timeSpawn;
             // The first squad is a single leader unit; later squads come from Update in groups of

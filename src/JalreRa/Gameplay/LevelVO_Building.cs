@@ -618,6 +618,7 @@ namespace MiroLor.JalreRa.Gameplay
                     // gives a population of 1.5 at level 1.
                     currentPopulation = -(currentPopulation + reservePopulation);
                     reservePopulation = 0.0f;
+                    chargeUpgrade = 0.0f;
                     for (int i = 0; i < _level.players.Count; i++)
                     {
                         hateFactor[i] = 0.0f;

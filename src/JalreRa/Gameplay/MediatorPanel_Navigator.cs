@@ -152,6 +152,8 @@ namespace MiroLor.JalreRa.Gameplay
 			{
 				case ModelHost_Dialogs.Buttons.Accept:
 				{
+					// A first win has moved the current mission on, so the restart names this one.
+					Common.Missions.currMissionNum = Level.mission.num;
 					SceneManager.LoadScene("Gameplay");
 
 					// Counted only when the restart is accepted, after the scene load is
