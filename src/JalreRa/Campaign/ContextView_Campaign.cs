@@ -88,8 +88,8 @@ namespace MiroLor.JalreRa.Campaign
                 // shown below it.
                 Common.ShowDialog.Dispatch(false, false, true);
 
-                Common.PurchaseProduct.Execute(1, 10000);
-                Common.PurchaseProduct.Execute(2, 25);
+                Common.PurchaseProduct.Execute((int)Model_Wallet.Currency.Coins, 10000);
+                Common.PurchaseProduct.Execute((int)Model_Wallet.Currency.Stars, 25);
 
                 Common.SwitchLayout.Show(Layout_Name.Campaign_Navigator);
             }
