@@ -5,7 +5,7 @@ namespace MiroLor.JalreRa.Campaign
     /// </summary>
     public class MediatorPanel_Authors : Mediator_Panel<ViewPanel_Authors>
     {
-        protected bool authors = false;
+        protected bool authorsPlaying = false;
         protected float authorsTimer = 0.0f;
 
         protected override void OnBind()
@@ -52,7 +52,7 @@ namespace MiroLor.JalreRa.Campaign
             {
                 case 1:
                     {
-                        authors = true;
+                        authorsPlaying = true;
                         authorsTimer = 0.0f;
                         view.panelScrollView.panel.alpha = 0.0f;
                         view.panelScrollView.SetDragAmount(0.0f, 0.0f, false);
@@ -67,7 +67,7 @@ namespace MiroLor.JalreRa.Campaign
             {
                 case 0:
                     {
-                        authors = false;
+                        authorsPlaying = false;
                         authorsTimer = 0.0f;
                         view.panelScrollView.panel.alpha = 0.0f;
                         view.panelScrollView.SetDragAmount(0.0f, 0.0f, false);
@@ -78,7 +78,7 @@ namespace MiroLor.JalreRa.Campaign
 
         private void Update()
         {
-            if (!authors)
+            if (!authorsPlaying)
             {
                 return;
             }
@@ -88,26 +88,26 @@ namespace MiroLor.JalreRa.Campaign
             authorsTimer += UnityEngine.Time.deltaTime;
             if (authorsTimer < view.authorsShowTime)
             {
-                float t1 = UnityEngine.Mathf.Clamp(authorsTimer / view.authorsShowTime, 0.0f, 1.0f);
+                float showAlpha = UnityEngine.Mathf.Clamp(authorsTimer / view.authorsShowTime, 0.0f, 1.0f);
 
-                view.panelScrollView.panel.alpha = t1;
+                view.panelScrollView.panel.alpha = showAlpha;
                 view.panelScrollView.SetDragAmount(0.0f, 0.0f, false);
             }
             else if (authorsTimer < view.authorsShowTime + view.authorsPlayTime)
             {
                 // For example, with show 1 and play 10, a timer of 6 gives a drag of 0.5.
-                float t2 = UnityEngine.Mathf.Clamp((authorsTimer - view.authorsShowTime) / view.authorsPlayTime, 0.0f, 1.0f);
+                float scrollAmount = UnityEngine.Mathf.Clamp((authorsTimer - view.authorsShowTime) / view.authorsPlayTime, 0.0f, 1.0f);
 
                 view.panelScrollView.panel.alpha = 1.0f;
-                view.panelScrollView.SetDragAmount(0.0f, t2, false);
+                view.panelScrollView.SetDragAmount(0.0f, scrollAmount, false);
             }
             else if (authorsTimer < view.authorsShowTime + view.authorsPlayTime + view.authorsHideTime)
             {
                 // This is the time left in the hide phase as a fraction, so alpha drops to 0 at
                 // the end.
-                float t2 = UnityEngine.Mathf.Clamp((view.authorsShowTime + view.authorsPlayTime + view.authorsHideTime - authorsTimer) / view.authorsHideTime, 0.0f, 1.0f);
+                float hideAlpha = UnityEngine.Mathf.Clamp((view.authorsShowTime + view.authorsPlayTime + view.authorsHideTime - authorsTimer) / view.authorsHideTime, 0.0f, 1.0f);
 
-                view.panelScrollView.panel.alpha = t2;
+                view.panelScrollView.panel.alpha = hideAlpha;
             }
             else
             {
