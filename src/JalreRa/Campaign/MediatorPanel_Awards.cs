@@ -62,8 +62,8 @@ namespace MiroLor.JalreRa.Campaign
         {
             if (view.itemList)
             {
-                Item_Award[] itemArray = view.itemList.GetComponentsInChildren<Item_Award>(true);
-                foreach (Item_Award item in itemArray)
+                Item_Award[] items = view.itemList.GetComponentsInChildren<Item_Award>(true);
+                foreach (Item_Award item in items)
                 {
                     item.Free();
                 }

@@ -50,14 +50,14 @@ namespace MiroLor.JalreRa.Campaign
 
         void InitGrid()
         {
-            var collec = Heroes.valueCollection;
+            var models = Heroes.valueCollection;
 
             if (view.itemList && view.itemPrefab)
             {
                 // Clearing first means a second bind never leaves duplicate hero items.
                 view.itemList.DestroyAllChildren();
 
-                foreach (var model in collec)
+                foreach (var model in models)
                 {
                     var item = NGUITools.AddChild(view.itemList, view.itemPrefab).GetComponent<Item_Hero>();
 
@@ -68,7 +68,7 @@ namespace MiroLor.JalreRa.Campaign
 
                 // Counts every hero, so the scroll bar width in Update assumes one item slot per
                 // hero.
-                _itemListCount = collec.Count;
+                _itemListCount = models.Count;
             }
         }
 

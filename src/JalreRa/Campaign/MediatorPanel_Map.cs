@@ -56,13 +56,13 @@ namespace MiroLor.JalreRa.Campaign
 
         void InitGrid()
         {
-            var collec = Missions.list;
+            var models = Missions.list;
 
             if (view.itemList && view.itemPrefab)
             {
                 view.itemList.DestroyAllChildren();
 
-                foreach (var model in collec)
+                foreach (var model in models)
                 {
                     var item = NGUITools.AddChild(view.itemList, view.itemPrefab).GetComponent<ItemButton_Mission>();
 

@@ -54,7 +54,7 @@ namespace MiroLor.JalreRa.Campaign
 
         void InitGrid()
         {
-            var collec = Products.valueCollection;
+            var models = Products.valueCollection;
 
             if (view.itemList && view.itemPrefab)
             {
@@ -62,7 +62,7 @@ namespace MiroLor.JalreRa.Campaign
 
                 var x = 0f;
 
-                foreach (var model in collec)
+                foreach (var model in models)
                 {
                     // Purchased products get no item, yet _itemListCount below counts them, so the
                     // scroll bar width counts them too.
@@ -82,7 +82,7 @@ namespace MiroLor.JalreRa.Campaign
                     x += _wrapContent.itemSize;
                 }
 
-                _itemListCount = collec.Count;
+                _itemListCount = models.Count;
             }
         }
 
