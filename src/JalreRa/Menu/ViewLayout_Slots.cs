@@ -69,10 +69,10 @@ namespace MiroLor.JalreRa.Menu
 
             private bool needsStop = false;
 
-            public SlotItem(GameObject gameObject, SlotType objectSlot)
+            public SlotItem(GameObject gameObject, SlotType slotType)
             {
                 this.gameObject = gameObject;
-                this.slotType = objectSlot;
+                this.slotType = slotType;
                 this.sprite = gameObject.GetComponent<UISprite>();
             }
 
@@ -292,24 +292,24 @@ namespace MiroLor.JalreRa.Menu
 
         /// <summary>
         /// Returns a weighted index with chance winProbability, otherwise -1. Example: with weight
-        /// total 93 and val 0.95, val*93 = 88.35 falls past 80 into the gem band (80 to 90).
+        /// total 93 and roll 0.95, roll*93 = 88.35 falls past 80 into the gem band (80 to 90).
         /// </summary>
         private int GetRollWinSlotTypeIndex()
         {
             if (rnd.NextDouble() <= winProbability)
             {
-                var val = rnd.NextDouble();
-                double r = 0;
+                var roll = rnd.NextDouble();
+                double weightSum = 0;
                 foreach (var slot in slots)
                 {
-                    r += slot.winProbability;
+                    weightSum += slot.winProbability;
                 }
-                val *= r;
-                r = 0;
+                roll *= weightSum;
+                weightSum = 0;
                 foreach (var slot in slots)
                 {
-                    r += slot.winProbability;
-                    if (val < r)
+                    weightSum += slot.winProbability;
+                    if (roll < weightSum)
                     {
                         return slots.IndexOf(slot);
                     }
@@ -477,9 +477,8 @@ namespace MiroLor.JalreRa.Menu
             var posCenter = GetSlotPos(gridX, centerY, new Vector2());
             var slotPos = GetSlotPos(gridX, gridY, slotsAnimOffset[gridX]);
             float maxDist = slotBaseSize.y + margins.y;
-            float mult = Mathf.Min(maxDist, (slotPos - posCenter).magnitude);
-            var resultScale = centerSlotsScale + (Vector2.one - centerSlotsScale) * (mult / maxDist);
-            return resultScale;
+            float dist = Mathf.Min(maxDist, (slotPos - posCenter).magnitude);
+            return centerSlotsScale + (Vector2.one - centerSlotsScale) * (dist / maxDist);
         }
 
         private Vector2 GetSlotSize(int gridX, int gridY, SlotItem slotItem)
@@ -497,8 +496,7 @@ namespace MiroLor.JalreRa.Menu
         {
             int offsetX = gridX - centerX;
             int offsetY = gridY - centerY;
-            var res = offset + new Vector2(slotsCenter.x + (offsetX) * (slotBaseSize.x + margins.x), slotsCenter.y + (offsetY) * (slotBaseSize.y + margins.y));
-            return res;
+            return offset + new Vector2(slotsCenter.x + (offsetX) * (slotBaseSize.x + margins.x), slotsCenter.y + (offsetY) * (slotBaseSize.y + margins.y));
         }
 
     }
