@@ -173,10 +173,10 @@ namespace MiroLor.JalreRa.Gameplay{
                 for (int j = 0; j < node.edgeList.Count; j++) {
                     // Edge entries are indices into listOfNodes, so the whole node list must be
                     // parsed before this loop runs.
-                    LevelVO_Node node2 = listOfNodes[node.edgeList[j]];
-                    float length = (node2.position - node.position).magnitude;
+                    LevelVO_Node edgeNode = listOfNodes[node.edgeList[j]];
+                    float length = (edgeNode.position - node.position).magnitude;
                     node.edgeLengthList.Add(length);
-                    node.edgeAngleList.Add(ShadowMath.Angle(node2.position - node.position, Vector2.right));
+                    node.edgeAngleList.Add(ShadowMath.Angle(edgeNode.position - node.position, Vector2.right));
                 }
             }
 
@@ -604,22 +604,22 @@ namespace MiroLor.JalreRa.Gameplay{
 
             for (int i = 0; i < listOfUnits.Count; i++){
 
-                LevelVO_Unit unit1 = listOfUnits[i];
+                LevelVO_Unit unit = listOfUnits[i];
 
-                if ( unit1.army.playerID == building.playerID ) {
+                if ( unit.army.playerID == building.playerID ) {
                     continue;
                 }
 
                 // Units whose army colour is not fully opaque are skipped and cannot be shot.
-                if ( unit1.army.color.a < 255 ) {
+                if ( unit.army.color.a < 255 ) {
                     continue;
                 }
 
-                curSqrDistance = (unit1.position - building.position).sqrMagnitude;
+                curSqrDistance = (unit.position - building.position).sqrMagnitude;
 
                 if ( curSqrDistance < minSqrDistance ) {
                     minSqrDistance = curSqrDistance;
-                    foundUnit = unit1;
+                    foundUnit = unit;
                 }
 
             }
@@ -673,7 +673,7 @@ namespace MiroLor.JalreRa.Gameplay{
 
         //----------------------------------------------------------------------------* PATHFINDING *--
 
-        void NextNeighbor(LevelVO_Node current, LevelVO_Node building) {
+        void NextNeighbor(LevelVO_Node current, LevelVO_Node buildingNode) {
             current.visited = true;
             for (int i = 0; i < current.edgeList.Count; i++) {
                 LevelVO_Node nei = listOfNodes[current.edgeList[i]];
@@ -684,10 +684,10 @@ namespace MiroLor.JalreRa.Gameplay{
                 if (nei.building != null) {
                     LevelVO_Building.Neighbor neighbor = new LevelVO_Building.Neighbor();
                     neighbor.self = nei.building;
-                    building.building.listOfNeighbors.Add(neighbor);
+                    buildingNode.building.listOfNeighbors.Add(neighbor);
                     nei.visited = true;
                 } else {
-                    NextNeighbor(nei, building);
+                    NextNeighbor(nei, buildingNode);
                 }
             }
         }
@@ -907,18 +907,18 @@ namespace MiroLor.JalreRa.Gameplay{
 
             for (int i = 0; i < listOfBuildings.Count; i++) {
 
-                LevelVO_Building building1 = listOfBuildings[i];
+                LevelVO_Building home = listOfBuildings[i];
 
-                if ( building1.curBuildingPower > 0 ) {
-                    listOfEnforcersPoints.Add( building1 );
+                if ( home.curBuildingPower > 0 ) {
+                    listOfEnforcersPoints.Add( home );
                 }
 
                 for (int j = 0; j < listOfBuildings.Count; j++) {
 
-                    LevelVO_Building building2 = listOfBuildings[j];
-                    building1.listOfRoutes[j]   = GetPaths(building1, building2);
+                    LevelVO_Building target = listOfBuildings[j];
+                    home.listOfRoutes[j]   = GetPaths(home, target);
 
-                    listOfAllRoutes.AddRange( building1.listOfRoutes[j] );
+                    listOfAllRoutes.AddRange( home.listOfRoutes[j] );
                 }
             }
 
@@ -1146,8 +1146,8 @@ namespace MiroLor.JalreRa.Gameplay{
                 player.curPopulation            += army.population;
             }
 
-            float minPopulation = float.MaxValue;
-            float maxPopulation = float.MinValue;
+            float minResources = float.MaxValue;
+            float maxResources = float.MinValue;
 
             for (int i = 0; i < players.Count; i++) {
 
@@ -1165,14 +1165,13 @@ namespace MiroLor.JalreRa.Gameplay{
                 LevelVO_Player.allResources += player.curResources;
                 LevelVO_Player.allPopulation += player.curPopulation;
 
-                // Despite the variable names, weakest and strongest are chosen by resources, not
-                // by population.
-                if (player.curResources < minPopulation) {
-                    minPopulation = player.curResources;
+                // Weakest and strongest are chosen by resources, not by population.
+                if (player.curResources < minResources) {
+                    minResources = player.curResources;
                     LevelVO_Player.weakestID = player.ID;
                 }
-                if (player.curResources > maxPopulation) {
-                    maxPopulation = player.curResources;
+                if (player.curResources > maxResources) {
+                    maxResources = player.curResources;
                     LevelVO_Player.strongestID = player.ID;
                 }
 
