@@ -29,7 +29,7 @@ namespace MiroLor.JalreRa.Gameplay{
         //---------------------------------------------------------------------* LEVEL CONFIG *--
 
         public int humanID = 1;
-        public int maximumBuildingLevel = 5;
+        public int maximumBuildingLevel = LevelVO_Building.MaxLevel;
 
         //----------------------------------------------------------------------* TOP LEVEL INFO *--
 
@@ -144,7 +144,7 @@ namespace MiroLor.JalreRa.Gameplay{
 
             // Five player slots are created, and every player ID in level data must fall in 0..4.
             // Slot 0 is a neutral player kept asleep and never controlled by AI.
-            for (int i = 0; i < 5; i++) {
+            for (int i = 0; i < LevelVO_Player.maxPlayers; i++) {
                 LevelVO_Player player = new LevelVO_Player(this);
                 player.ID = i;
                 if (Application.isPlaying && i == humanID) player.AI = false;
@@ -303,8 +303,8 @@ namespace MiroLor.JalreRa.Gameplay{
 
                 case JSONObject.Type.OBJECT:
                     for (int i = 0; i < obj.list.Count; i++){
-                        string key = (string)obj.keys[i];
-                        JSONObject jo = (JSONObject)obj.list[i];
+                        string key = obj.keys[i];
+                        JSONObject jo = obj.list[i];
                         if (key == "Node") {
                             LevelVO_Node node = new LevelVO_Node(this);
                             node.Parse(jo);
@@ -709,8 +709,7 @@ namespace MiroLor.JalreRa.Gameplay{
         }
 
         public LevelVO_Building.Route GetPath(LevelVO_Building start, LevelVO_Building end, bool neighboring = false) {
-            LevelVO_Building.Route route = GetPath(listOfNodes[start.nodeID], listOfNodes[end.nodeID], neighboring);
-            return route;
+            return GetPath(listOfNodes[start.nodeID], listOfNodes[end.nodeID], neighboring);
         }
 
         LevelVO_Building.Route GetPath(LevelVO_Node start, LevelVO_Node end, bool neighboring = false) {
