@@ -43,8 +43,8 @@ namespace MiroLor.JalreRa.MapMaker
 				case JSONObject.Type.OBJECT:
 					for( int i = 0; i < obj.list.Count; i++ )
 					{
-						string key = (string)obj.keys[ i ];
-						JSONObject j = (JSONObject)obj.list[ i ];
+						string key = obj.keys[ i ];
+						JSONObject j = obj.list[ i ];
 
 						if( key == "Node" )
 						{
