@@ -78,20 +78,20 @@ namespace MiroLor.JalreRa.MapMaker
 				edgeList.Add( ( int )edges[ i ].n );
 			}
 
-			JSONObject buildings = obj["Building"];
+			JSONObject buildingFields = obj["Building"];
 			// Building is optional: the field is read only when the node has one, and its fields
 			// come from the same array order ToJSON writes.
-			if( buildings )
+			if( buildingFields )
 			{
 				building = new VOLevel_Building();
 				building.nodeID = ID;
 				building.layer = layer;
 				building.position = position;
-				building.playerID = ( int )buildings[ 0 ].n;
+				building.playerID = ( int )buildingFields[ 0 ].n;
 				// An unknown type name falls back to Town.
-				building.type = ShadowTools.ToEnum< VOLevel_Building.Type >( buildings[ 1 ].str, VOLevel_Building.Type.Town );
-				building.level = ( int )buildings[ 2 ].n;
-				building.population = (int)buildings[ 3 ].n;
+				building.type = ShadowTools.ToEnum< VOLevel_Building.Type >( buildingFields[ 1 ].str, VOLevel_Building.Type.Town );
+				building.level = ( int )buildingFields[ 2 ].n;
+				building.population = (int)buildingFields[ 3 ].n;
 			}
 		}
 	}
