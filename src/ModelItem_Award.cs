@@ -149,14 +149,14 @@ namespace MiroLor
             {
                 // Returns the highest level reached without a gap, stopping at the first unmet
                 // target. The result is 0 when the level 1 target is not reached.
-                int skipTarget = 0;
+                int reachedLevel = 0;
                 for (int i = MinLevel; i <= MaxLevel; i++)
                 {
                     if (sidCounter.value < _levels[i].target) break;
-                    else skipTarget = i;
+                    else reachedLevel = i;
                 }
 
-                return skipTarget;
+                return reachedLevel;
             }
         }
         public Level currLevel { get { return _levels.ContainsKey(level) ? _levels[level] : null; } }
@@ -184,13 +184,13 @@ namespace MiroLor
         /// </summary>
         public int GetRewardCoins(int level)
         {
-            int num = Mathf.Clamp(level, MinLevel, MaxLevel);
-            return _levels[num].rewardCoins;
+            int clampedLevel = Mathf.Clamp(level, MinLevel, MaxLevel);
+            return _levels[clampedLevel].rewardCoins;
         }
         public int GetRewardStars(int level)
         {
-            int num = Mathf.Clamp(level, MinLevel, MaxLevel);
-            return _levels[num].rewardStars;
+            int clampedLevel = Mathf.Clamp(level, MinLevel, MaxLevel);
+            return _levels[clampedLevel].rewardStars;
         }
 
         public Action<int, int> onRewardProgressComplete;
@@ -255,9 +255,9 @@ namespace MiroLor
             // A zero or negative value is ignored.
             if (value > 0)
             {
-                int preCounter = level;
+                int levelBefore = level;
                 sidCounter.IncValue(value);
-                int nowCounter = level;
+                int levelAfter = level;
 
                 if (onRewardProgressComplete != null)
                 {
@@ -265,7 +265,7 @@ namespace MiroLor
                     int totalStars = 0;
                     // Sums the rewards of every newly reached level. Going from level 1 to level 3
                     // adds the rewards of levels 2 and 3.
-                    for (int i = preCounter + 1; i <= nowCounter; i++)
+                    for (int i = levelBefore + 1; i <= levelAfter; i++)
                     {
                         totalCoins += GetRewardCoins(i);
                         totalStars += GetRewardStars(i);
