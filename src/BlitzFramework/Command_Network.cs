@@ -176,14 +176,14 @@ namespace MiroLor.BlitzFramework
 			string json = packet.Data.GetString(1);
 			ShadowDebug.Log(string.Format("sync: {0}", json));
 
-			JSONObject obj		= new JSONObject(json);
-			switch (obj.type)
+			JSONObject root		= new JSONObject(json);
+			switch (root.type)
 			{
 				case JSONObject.Type.OBJECT:
-					for (int i = 0; i < obj.list.Count; i++)
+					for (int i = 0; i < root.list.Count; i++)
 					{
-						string key	  = obj.keys[i];
-						JSONObject val = obj.list[i];
+						string key	  = root.keys[i];
+						JSONObject val = root.list[i];
 						if (key == "Event")
 						{
 							RTPacket evt = new RTPacket();
