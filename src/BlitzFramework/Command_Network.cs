@@ -408,15 +408,15 @@ namespace MiroLor.BlitzFramework
 				{
 					player.IsOnline = true;
 
-					for (Enum_Boosts eB = Enum_Boosts.ArmyArmor; (int)eB < 8; eB++)
+					for (Enum_Boosts eB = Enum_Boosts.ArmyArmor; eB < Enum_Boosts.Count; eB++)
 					{
 						player.PlayerCurrBoostValue	[(int)eB]	= data.GetFloat(index++).Value;
 						player.PlayerCurrBoostDuration[(int)eB]	= data.GetFloat(index++).Value;
 					}
 
-					for (Enum_Skills eB = Enum_Skills.ArmyArmor; (int)eB < 8; eB++)
+					for (Enum_Skills eS = Enum_Skills.ArmyArmor; eS < Enum_Skills.Count; eS++)
 					{
-						player.PlayerCurrSkillValue	[(int)eB]	= data.GetFloat(index++).Value;
+						player.PlayerCurrSkillValue	[(int)eS]	= data.GetFloat(index++).Value;
 					}
 
 					ShadowDebug.Log

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 
+using MiroLor.JalreRa;
+
 namespace MiroLor.BlitzFramework
 {
 	/// <summary>
@@ -21,9 +23,9 @@ namespace MiroLor.BlitzFramework
 			public bool		IsOnline { get; set; }
 
 			// Indexed by Enum_Boosts / Enum_Skills (8 entries each).
-			public float[]	PlayerCurrBoostValue	= new float[8];
-			public float[]	PlayerCurrBoostDuration	= new float[8];
-			public float[]	PlayerCurrSkillValue	= new float[8];
+			public float[]	PlayerCurrBoostValue	= new float[(int)Enum_Boosts.Count];
+			public float[]	PlayerCurrBoostDuration	= new float[(int)Enum_Boosts.Count];
+			public float[]	PlayerCurrSkillValue	= new float[(int)Enum_Skills.Count];
 		}
 	}
 }
