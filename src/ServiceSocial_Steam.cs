@@ -156,8 +156,8 @@ namespace MiroLor
                     {
                         // Overwrites the local Achieved flag with the platform value, so local
                         // state follows the server after every fetch.
-                        bool ret = SteamUserStats.GetAchievement(achievement.AchievementID, out achievement.Achieved);
-                        if (ret)
+                        bool found = SteamUserStats.GetAchievement(achievement.AchievementID, out achievement.Achieved);
+                        if (found)
                         {
                             achievement.Name = SteamUserStats.GetAchievementDisplayAttribute(achievement.AchievementID, "name");
                             achievement.Description = SteamUserStats.GetAchievementDisplayAttribute(achievement.AchievementID, "desc");
