@@ -176,14 +176,14 @@ namespace MiroLor.BlitzFramework
 			string json = packet.Data.GetString(1);
 			ShadowDebug.Log(string.Format("sync: {0}", json));
 
-			JSONObject obj		= new JSONObject(json);
-			switch (obj.type)
+			JSONObject root		= new JSONObject(json);
+			switch (root.type)
 			{
 				case JSONObject.Type.OBJECT:
-					for (int i = 0; i < obj.list.Count; i++)
+					for (int i = 0; i < root.list.Count; i++)
 					{
-						string key	  = obj.keys[i];
-						JSONObject val = obj.list[i];
+						string key	  = root.keys[i];
+						JSONObject val = root.list[i];
 						if (key == "Event")
 						{
 							RTPacket evt = new RTPacket();
@@ -408,15 +408,15 @@ namespace MiroLor.BlitzFramework
 				{
 					player.IsOnline = true;
 
-					for (Enum_Boosts eB = Enum_Boosts.ArmyArmor; (int)eB < 8; eB++)
+					for (Enum_Boosts eB = Enum_Boosts.ArmyArmor; eB < Enum_Boosts.Count; eB++)
 					{
 						player.PlayerCurrBoostValue	[(int)eB]	= data.GetFloat(index++).Value;
 						player.PlayerCurrBoostDuration[(int)eB]	= data.GetFloat(index++).Value;
 					}
 
-					for (Enum_Skills eB = Enum_Skills.ArmyArmor; (int)eB < 8; eB++)
+					for (Enum_Skills eS = Enum_Skills.ArmyArmor; eS < Enum_Skills.Count; eS++)
 					{
-						player.PlayerCurrSkillValue	[(int)eB]	= data.GetFloat(index++).Value;
+						player.PlayerCurrSkillValue	[(int)eS]	= data.GetFloat(index++).Value;
 					}
 
 					ShadowDebug.Log
