@@ -163,7 +163,7 @@ namespace MiroLor.BlitzFramework
 
 				eventData.SetString(1, root.Print());
 
-				BlitzFramework.RTSession.SendData((int)EventType.Tick, GameSparksRT.DeliveryIntent.RELIABLE, eventData);
+				BlitzFramework.RTSession.SendData((int)MsgType.Sync, GameSparksRT.DeliveryIntent.RELIABLE, eventData);
 			}
 
 			bufferEvents.Clear();
