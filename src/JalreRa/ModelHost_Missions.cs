@@ -139,18 +139,18 @@ namespace MiroLor.JalreRa
                 {
                     if (item.availability == false)
                     {
-                        item.sidAvailability.MaxValue(1);
+                        item.sidAvailability.MaxValue((int)ModelItem_Mission.Availability.Available);
                     }
 
-                    foreach (int num in item.neighbors)
+                    foreach (int neighborNum in item.neighbors)
                     {
-                        ModelItem_Mission miss = GetMission(num);
-                        if (miss == null)
+                        ModelItem_Mission neighborMission = GetMission(neighborNum);
+                        if (neighborMission == null)
                             continue;
 
-                        if (miss.availability == false)
+                        if (neighborMission.availability == false)
                         {
-                            miss.sidAvailability.MaxValue(1);
+                            neighborMission.sidAvailability.MaxValue((int)ModelItem_Mission.Availability.Available);
                         }
                     }
                 }
