@@ -230,10 +230,10 @@ namespace MiroLor.JalreRa
         /// Levels 1 to MaxBoost have their own item sprite; level 0 or above the max uses the
         /// generic boosts button.
         /// </summary>
-        public string GetSpriteItemName(int num)
+        public string GetSpriteItemName(int level)
         {
-            if (num > MinBoost && num <= MaxBoost)
-                return string.Format("FBBZItem_{0}_{1}", name, num);
+            if (level > MinBoost && level <= MaxBoost)
+                return string.Format("FBBZItem_{0}_{1}", name, level);
 
             return "FBBZUI_Button_Boosts";
         }
