@@ -90,8 +90,7 @@ namespace MiroLor.JalreRa
         /// </summary>
         public void Execute(int currencyID, int cash)
         {
-            Model_Wallet.Currency id = (Model_Wallet.Currency)currencyID;
-            switch (id)
+            switch ((Model_Wallet.Currency)currencyID)
             {
                 case Model_Wallet.Currency.Coins:
 

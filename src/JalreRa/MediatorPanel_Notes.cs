@@ -44,8 +44,7 @@ namespace MiroLor.JalreRa
         {
             if (view.itemList)
             {
-                Item_Note[] itemArray = view.itemList.GetComponentsInChildren<Item_Note>(true);
-                foreach (Item_Note item in itemArray)
+                foreach (Item_Note item in view.itemList.GetComponentsInChildren<Item_Note>(true))
                 {
                     item.Free();
                 }
