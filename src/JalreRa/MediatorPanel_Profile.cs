@@ -167,11 +167,11 @@ namespace MiroLor.JalreRa
         /// </summary>
         private void Update()
         {
-            var state = GS.Available && GS.Authenticated;
+            var resetState = GS.Available && GS.Authenticated;
 
             // The property is written only on a change, to avoid touching the button every frame.
-            if (view.buttonReset.isEnabled != state)
-                view.buttonReset.isEnabled = state;
+            if (view.buttonReset.isEnabled != resetState)
+                view.buttonReset.isEnabled = resetState;
 
             var restoreState = GS.Available && !GS.Authenticated;
 
