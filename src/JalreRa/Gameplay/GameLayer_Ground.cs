@@ -16,8 +16,8 @@ namespace MiroLor.JalreRa.Gameplay
 				{
 					// Loads "Textures/Level_" plus the value; if no such texture exists the
 					// current one is kept.
-					Texture2D Texture = Resources.Load<Texture2D>("Textures/Level_" + value);
-					if (Texture) _meshRenderer.sharedMaterial.SetTexture("_MainTex", Texture);
+					Texture2D texture = Resources.Load<Texture2D>("Textures/Level_" + value);
+					if (texture) _meshRenderer.sharedMaterial.SetTexture("_MainTex", texture);
 				}
 			}
 		}
@@ -37,13 +37,13 @@ namespace MiroLor.JalreRa.Gameplay
 			// Rebuilt every frame from fixed numbers, so the mesh never changes between calls.
 			mesh.Clear();
 			
-			int vertCount = 3;
+			int quadCount = 3;
 			
-			var vertices = new Vector3[vertCount * 4];
-			var uvs      = new Vector2[vertCount * 4];
-			var colors   = new Color32[vertCount * 4];
+			var vertices = new Vector3[quadCount * 4];
+			var uvs      = new Vector2[quadCount * 4];
+			var colors   = new Color32[quadCount * 4];
 			
-			var tris     = new int[vertCount * 6];
+			var tris     = new int[quadCount * 6];
 			
 			
 			vertices[0] = new Vector3(-640, -384, 0);
@@ -78,13 +78,13 @@ namespace MiroLor.JalreRa.Gameplay
 			uvs[10] = new Vector2(0.750f, 0.875f);
 			uvs[11] = new Vector2(0.000f, 0.875f);
 			
-			for (int i = 0; i < vertCount * 4; ++i)
+			for (int i = 0; i < quadCount * 4; ++i)
 			{
 				colors[i] = new Color32(255, 255, 255, 255);
 			}
 			
 			// Each quad gets two triangles, (0,1,2) and (0,2,3), over its four corners.
-			for (int i = 0; i < vertCount; ++i)
+			for (int i = 0; i < quadCount; ++i)
 			{
 				tris[i * 6 + 0] = i * 4;
 				tris[i * 6 + 1] = i * 4 + 1;

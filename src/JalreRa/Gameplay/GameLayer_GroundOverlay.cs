@@ -15,8 +15,8 @@ namespace MiroLor.JalreRa.Gameplay
 				{
 					// Loads "Textures/LevelMask_" plus the value; a missing texture leaves the old
 					// mask in place.
-					Texture2D Texture = Resources.Load<Texture2D>("Textures/LevelMask_" + value);
-					if (Texture) _meshRenderer.sharedMaterial.SetTexture("_MaskTex", Texture);
+					Texture2D texture = Resources.Load<Texture2D>("Textures/LevelMask_" + value);
+					if (texture) _meshRenderer.sharedMaterial.SetTexture("_MaskTex", texture);
 				}
 			}
 		}
@@ -45,13 +45,13 @@ namespace MiroLor.JalreRa.Gameplay
 		{
 			mesh.Clear();
 			
-			int vertCount = 1;
+			int quadCount = 1;
 			
-			var vertices = new Vector3[vertCount * 4];
-			var uvs      = new Vector2[vertCount * 4];
-			var colors   = new Color32[vertCount * 4];
+			var vertices = new Vector3[quadCount * 4];
+			var uvs      = new Vector2[quadCount * 4];
+			var colors   = new Color32[quadCount * 4];
 			
-			var tris     = new int[vertCount * 6];
+			var tris     = new int[quadCount * 6];
 			
 			
 			vertices[0] = new Vector3(-768, -384, 0);
@@ -64,12 +64,12 @@ namespace MiroLor.JalreRa.Gameplay
 			uvs[ 2] = new Vector2(1.0f, 1.0f);
 			uvs[ 3] = new Vector2(1.0f, 0.0f);
 			
-			for (int i = 0; i < vertCount * 4; ++i)
+			for (int i = 0; i < quadCount * 4; ++i)
 			{
 				colors[i] = new Color32(255, 255, 255, 255);
 			}
 			
-			for (int i = 0; i < vertCount; ++i)
+			for (int i = 0; i < quadCount; ++i)
 			{
 				tris[i * 6 + 0] = i * 4;
 				tris[i * 6 + 1] = i * 4 + 1;

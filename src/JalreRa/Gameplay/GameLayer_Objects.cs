@@ -23,19 +23,19 @@ namespace MiroLor.JalreRa.Gameplay
 			// With no list the mesh stays cleared, so nothing is drawn.
 			if (Gameplay.Level.listOfSortedObjects == null) return;
 			
-			int vertCount = Gameplay.Level.listOfSortedObjects.Length;
-			if (vertCount == 0) { Debug.LogWarning("GameLayer_Objects::InitMesh listOfSortedObjects is empty"); return; }
+			int objectCount = Gameplay.Level.listOfSortedObjects.Length;
+			if (objectCount == 0) { Debug.LogWarning("GameLayer_Objects::InitMesh listOfSortedObjects is empty"); return; }
 			
 			// Arrays are sized for every object; skipped objects leave zeroed quads, which have no
 			// area.
-			var vertices = new Vector3[vertCount * 4];
-			var uvs      = new Vector2[vertCount * 4];
-			var colors   = new Color32[vertCount * 4];
+			var vertices = new Vector3[objectCount * 4];
+			var uvs      = new Vector2[objectCount * 4];
+			var colors   = new Color32[objectCount * 4];
 			
-			var tris     = new int[vertCount * 6];
+			var tris     = new int[objectCount * 6];
 			
 			
-			for (int i = 0; i < vertCount; ++i)
+			for (int i = 0; i < objectCount; ++i)
 			{
 				VOLevel obj = Gameplay.Level.listOfSortedObjects[i];
 				

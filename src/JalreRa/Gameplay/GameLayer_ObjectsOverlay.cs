@@ -16,8 +16,8 @@ namespace MiroLor.JalreRa.Gameplay
 			{
 				if (_meshRenderer)
 				{
-					Texture2D Texture = Resources.Load<Texture2D>("Textures/LevelMask_" + value);
-					if (Texture) 
+					Texture2D texture = Resources.Load<Texture2D>("Textures/LevelMask_" + value);
+					if (texture) 
 					{
 					}
 				}
@@ -48,8 +48,8 @@ namespace MiroLor.JalreRa.Gameplay
 			mesh.Clear();
 			if (Gameplay.Level.listOfDecors == null) return;
 			
-			int vertCount = Gameplay.Level.listOfDecors.Count;
-			if (vertCount == 0) { return; }
+			int decorCount = Gameplay.Level.listOfDecors.Count;
+			if (decorCount == 0) { return; }
 
 			var vertices          = new System.Collections.Generic.List<Vector3>();
 			var uvs               = new System.Collections.Generic.List<Vector2>();
@@ -57,50 +57,50 @@ namespace MiroLor.JalreRa.Gameplay
             var colors            = new System.Collections.Generic.List<Color32>();
 			var tris              = new System.Collections.Generic.List<int>();
 			
-			for (int i = 0; i < vertCount; ++i)
+			for (int i = 0; i < decorCount; ++i)
 			{
-				LevelVO_Decor obj = Gameplay.Level.listOfDecors[i];
+				LevelVO_Decor decor = Gameplay.Level.listOfDecors[i];
 				
 				// Particle decors and decors without a sprite get no quad.
-				if (obj.sprite == null || obj.isParticle) continue;
+				if (decor.sprite == null || decor.isParticle) continue;
 				
 				
-				float w2 = obj.sprite.width  / 2;
-				float h2 = obj.sprite.height / 2;
+				float w2 = decor.sprite.width  / 2;
+				float h2 = decor.sprite.height / 2;
 				
-				float x = obj.position.x - (obj.sprite.paddingRight - obj.sprite.paddingLeft) / 2;
-				float y = obj.position.y - (obj.sprite.paddingTop   - obj.sprite.paddingBottom) / 2;
+				float x = decor.position.x - (decor.sprite.paddingRight - decor.sprite.paddingLeft) / 2;
+				float y = decor.position.y - (decor.sprite.paddingTop   - decor.sprite.paddingBottom) / 2;
 				
-				float xx = (x - w2) * _flip.x;
-				float yy = (x + w2) * _flip.x;
-				float zz = y - h2;
-				float ww = y + h2;
+				float x1 = (x - w2) * _flip.x;
+				float x2 = (x + w2) * _flip.x;
+				float y1 = y - h2;
+				float y2 = y + h2;
 				
-				float z = obj.position.y / 7.68f;
+				float z = decor.position.y / 7.68f;
 				
-				vertices.Add(new Vector3(xx, zz, z));
-				vertices.Add(new Vector3(xx, ww, z));
-				vertices.Add(new Vector3(yy, ww, z));
-				vertices.Add(new Vector3(yy, zz, z));
+				vertices.Add(new Vector3(x1, y1, z));
+				vertices.Add(new Vector3(x1, y2, z));
+				vertices.Add(new Vector3(x2, y2, z));
+				vertices.Add(new Vector3(x2, y1, z));
 				
-				colors.Add(obj.color);
-				colors.Add(obj.color);
-				colors.Add(obj.color);
-				colors.Add(obj.color);
+				colors.Add(decor.color);
+				colors.Add(decor.color);
+				colors.Add(decor.color);
+				colors.Add(decor.color);
 				
 				// Field position maps to 0..1 over 1536 by 768; for example x -768 gives u 0 and x
 				// 768 gives u 1.
-				float u1 = 0.5f + xx / 1536.0f;
-				float u2 = 0.5f + yy / 1536.0f;
-				float v1 = 0.5f + zz / 768.0f;
-				float v2 = 0.5f + ww / 768.0f;
+				float u1 = 0.5f + x1 / 1536.0f;
+				float u2 = 0.5f + x2 / 1536.0f;
+				float v1 = 0.5f + y1 / 768.0f;
+				float v2 = 0.5f + y2 / 768.0f;
 				
 				uvs.Add(new Vector2(u1, v1));
 				uvs.Add(new Vector2(u1, v2));
 				uvs.Add(new Vector2(u2, v2));
 				uvs.Add(new Vector2(u2, v1));
 
-                Rect uv = new Rect(obj.sprite.x / 2048.0f, obj.sprite.y / 2048.0f, obj.sprite.width / 2048.0f, obj.sprite.height / 2048.0f);
+                Rect uv = new Rect(decor.sprite.x / 2048.0f, decor.sprite.y / 2048.0f, decor.sprite.width / 2048.0f, decor.sprite.height / 2048.0f);
                 uvs_SpriteInfo.Add(new Vector2(uv.xMin, 1.0f - uv.yMax));
                 uvs_SpriteInfo.Add(new Vector2(uv.xMin, 1.0f - uv.yMin));
                 uvs_SpriteInfo.Add(new Vector2(uv.xMax, 1.0f - uv.yMin));

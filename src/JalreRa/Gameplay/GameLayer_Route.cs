@@ -23,8 +23,8 @@ namespace MiroLor.JalreRa.Gameplay
 			mesh.Clear();
 			
 			// Assumes listOfNodes is not null, since it is not checked here.
-			int vertCount = Gameplay.Level.listOfNodes.Count;
-			if (vertCount == 0) { Debug.LogWarning("View_GameLayerRoute::InitMesh node list is empty"); return; }
+			int nodeCount = Gameplay.Level.listOfNodes.Count;
+			if (nodeCount == 0) { Debug.LogWarning("View_GameLayerRoute::InitMesh node list is empty"); return; }
 			
 			var vertices = new System.Collections.Generic.List<Vector3>();
 			var uvs      = new System.Collections.Generic.List<Vector2>();
@@ -33,7 +33,7 @@ namespace MiroLor.JalreRa.Gameplay
 			
 			Color32 c = new Color32(255, 255, 255, 192);
 			int part = 0;
-			for (int i = 0; i < vertCount; ++i)
+			for (int i = 0; i < nodeCount; ++i)
 			{
 				LevelVO_Node node = Gameplay.Level.listOfNodes[i];
 			
