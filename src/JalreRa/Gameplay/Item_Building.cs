@@ -27,7 +27,7 @@ namespace MiroLor.JalreRa.Gameplay
         /// Sized 8 and indexed by Enum_Skills cast to int; Init fills every slot, and the two arena
         /// slots reuse the army armor effect.
         /// </summary>
-        private ParticleSystem[] fxBoosts = new ParticleSystem[8];
+        private ParticleSystem[] fxBoosts = new ParticleSystem[(int)Enum_Skills.Count];
 
         public AudioClip acArmyCryNear1;
         public AudioClip acArmyCryNear2;
@@ -280,8 +280,7 @@ namespace MiroLor.JalreRa.Gameplay
             {
                 return;
             }
-            int rand = ShadowMath.RandomValue(3);
-            switch(rand)
+            switch(ShadowMath.RandomValue(3))
             {
                 case 0:
                 // Stereo pan follows horizontal position: x of 175 gives 0.5, and anything beyond
@@ -302,8 +301,7 @@ namespace MiroLor.JalreRa.Gameplay
             {
                 return;
             }
-            int rand = ShadowMath.RandomValue(3);
-            switch(rand)
+            switch(ShadowMath.RandomValue(3))
             {
                 case 0:
                 ShadowTools.PlayAudioClip(_acCurrentFight1,1, Mathf.Clamp(_info.position.x/350,-1,1));

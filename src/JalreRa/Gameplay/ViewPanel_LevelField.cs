@@ -68,7 +68,7 @@ namespace MiroLor.JalreRa.Gameplay
 		/// One AudioSource per ChannelsSet entry, indexed by (int)ChannelsSet; OnBind fills every
 		/// slot, so the array must keep at least Count (9) entries.
 		/// </summary>
-		public AudioSource[]             listOfDynamicAS = new AudioSource[ 9 ];
+		public AudioSource[]             listOfDynamicAS = new AudioSource[ ( int )ChannelsSet.Count ];
 
 		public GameLayer_Ground          gameLayerGround;
 		public GameLayer_GroundOverlay   gameLayerGroundOverlay;
@@ -238,9 +238,9 @@ namespace MiroLor.JalreRa.Gameplay
 		{
 			// Triangular distance weights with half-width 200, centred at 270 (far), 40 (middle)
 			// and -230 (near); e.g. distanceFactor 140 gives far 0.35, middle 0.5, near 0.
-			float fgop0 = Mathf.Clamp( 1.0f - Mathf.Abs( Level.distanceFactor - 270 ) / 200, 0f, 1f );
-			float fgop1 = Mathf.Clamp( 1.0f - Mathf.Abs( Level.distanceFactor -  40 ) / 200, 0f, 1f );
-			float fgop2 = Mathf.Clamp( 1.0f - Mathf.Abs( Level.distanceFactor + 230 ) / 200, 0f, 1f );
+			float farWeight = Mathf.Clamp( 1.0f - Mathf.Abs( Level.distanceFactor - 270 ) / 200, 0f, 1f );
+			float middleWeight = Mathf.Clamp( 1.0f - Mathf.Abs( Level.distanceFactor -  40 ) / 200, 0f, 1f );
+			float nearWeight = Mathf.Clamp( 1.0f - Mathf.Abs( Level.distanceFactor + 230 ) / 200, 0f, 1f );
 
 			// Same weighting for pan with half-width 350: panFactor -175 gives left 0.5, centre
 			// 0.5, right 0.
@@ -248,19 +248,19 @@ namespace MiroLor.JalreRa.Gameplay
 			float panCenter     = Mathf.Clamp( 1.0f - Mathf.Abs(  Level.panFactor       ) / 350, 0f, 1f );
 			float panHardRight  = Mathf.Clamp( 1.0f - Mathf.Abs(  Level.panFactor - 350 ) / 350, 0f, 1f );
 
-			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.FarLeft     ], Level.volumeFactor * panHardLeft  * fgop0, 0 );
-			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.MiddleLeft  ], Level.volumeFactor * panHardLeft  * fgop1, 0 );
-			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.NearLeft    ], Level.volumeFactor * panHardLeft  * fgop2, 0 );
+			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.FarLeft     ], Level.volumeFactor * panHardLeft  * farWeight, 0 );
+			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.MiddleLeft  ], Level.volumeFactor * panHardLeft  * middleWeight, 0 );
+			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.NearLeft    ], Level.volumeFactor * panHardLeft  * nearWeight, 0 );
 
 			// Start delays of 0, 500 and 1000 samples offset the left, centre and right columns so
 			// they do not begin in step.
-			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.FarCenter   ], Level.volumeFactor * panCenter    * fgop0, 500 );
-			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.MiddleCenter] ,Level.volumeFactor * panCenter    * fgop1, 500 );
-			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.NearCenter  ], Level.volumeFactor * panCenter    * fgop2, 500 );
+			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.FarCenter   ], Level.volumeFactor * panCenter    * farWeight, 500 );
+			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.MiddleCenter] ,Level.volumeFactor * panCenter    * middleWeight, 500 );
+			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.NearCenter  ], Level.volumeFactor * panCenter    * nearWeight, 500 );
 
-			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.FarRight    ], Level.volumeFactor * panHardRight * fgop0, 1000 );
-			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.MiddleRight ], Level.volumeFactor * panHardRight * fgop1, 1000 );
-			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.NearRight   ], Level.volumeFactor * panHardRight * fgop2, 1000 );
+			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.FarRight    ], Level.volumeFactor * panHardRight * farWeight, 1000 );
+			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.MiddleRight ], Level.volumeFactor * panHardRight * middleWeight, 1000 );
+			UpdateChannel( listOfDynamicAS[ (int)ChannelsSet.NearRight   ], Level.volumeFactor * panHardRight * nearWeight, 1000 );
 		}
 
 		//-----------------------------------------------------------------
