@@ -145,7 +145,7 @@ namespace MiroLor.JalreRa.Gameplay
                 ShadowTools.DestroyAllChildren(view.itemBuildingList);
                 foreach (var building in Level.listOfBuildings)
                 {
-                    var newItem = ((GameObject)NGUITools.AddChild(view.itemBuildingList, view.itemBuildingPrefab)).GetComponent<Item_Building>();
+                    var newItem = NGUITools.AddChild(view.itemBuildingList, view.itemBuildingPrefab).GetComponent<Item_Building>();
 
                     newItem.Init(building);
 
@@ -335,7 +335,7 @@ namespace MiroLor.JalreRa.Gameplay
                 // The splash gets a random direction and a speed from 100 to 150. The vertical
                 // part is then halved, so the spread is flattened. For example, speed 120 pointing
                 // straight up becomes (0, 60).
-                Vector3 velocity = (Vector2)(ShadowMath.Rotate(Vector2.right, ShadowMath.RandomValue(360.0f)) * ShadowMath.RandomRange(100.0f, 150.0f));
+                Vector3 velocity = ShadowMath.Rotate(Vector2.right, ShadowMath.RandomValue(360.0f)) * ShadowMath.RandomRange(100.0f, 150.0f);
                 velocity.Scale(new Vector3(1.0f, 0.5f, 1.0f));
                 param.velocity = velocity;
 
@@ -354,7 +354,7 @@ namespace MiroLor.JalreRa.Gameplay
                 // The direction comes from the decor's start velocity shifted 200 downward, and
                 // only that direction is kept. The speed is random again, from 100 to 150, with
                 // the vertical part halved as for units.
-                Vector3 velocity = (Vector2)((decor.startVelocity - new Vector2(0.0f, 200f)).normalized * ShadowMath.RandomRange(100.0f, 150.0f));
+                Vector3 velocity = (decor.startVelocity - new Vector2(0.0f, 200f)).normalized * ShadowMath.RandomRange(100.0f, 150.0f);
                 velocity.Scale(new Vector3(1.0f, 0.5f, 1.0f));
                 param.velocity = velocity;
 
@@ -381,7 +381,7 @@ namespace MiroLor.JalreRa.Gameplay
 
                 param.position =  decor.position;
                 param.startColor = decor.playerColor;
-                Vector3 velocity = (Vector2)((decor.startVelocity - new Vector2(0.0f, 200f)).normalized * ShadowMath.RandomRange(100.0f, 150.0f));
+                Vector3 velocity = (decor.startVelocity - new Vector2(0.0f, 200f)).normalized * ShadowMath.RandomRange(100.0f, 150.0f);
                 velocity.Scale(new Vector3(1.0f, 0.5f, 1.0f));
                 param.velocity = velocity;
 
@@ -414,11 +414,11 @@ namespace MiroLor.JalreRa.Gameplay
                 {
                     if (building.nodeID == 2)
                     {
-                        ModelItem_Tutorial _item = Common.Tutorials.GetItem("Tutorial_M003_FortShow");
-                        if ((_item != null) && (_item.sidCompleted.value == 0))
+                        ModelItem_Tutorial tutorial = Common.Tutorials.GetItem("Tutorial_M003_FortShow");
+                        if ((tutorial != null) && (tutorial.sidCompleted.value == 0))
                         {
                             Common.SwitchLayout.Show(Layout_Name.Gameplay_Tutorial);
-                            Common.ShowTutorial.Dispatch(_item);
+                            Common.ShowTutorial.Dispatch(tutorial);
                         }
                     }
                 }
@@ -430,11 +430,11 @@ namespace MiroLor.JalreRa.Gameplay
                 {
                     if (building.nodeID == 6 || building.nodeID == 14)
                     {
-                        ModelItem_Tutorial _item = Common.Tutorials.GetItem("Tutorial_M004_CannonShow");
-                        if ((_item != null) && (_item.sidCompleted.value == 0))
+                        ModelItem_Tutorial tutorial = Common.Tutorials.GetItem("Tutorial_M004_CannonShow");
+                        if ((tutorial != null) && (tutorial.sidCompleted.value == 0))
                         {
                             Common.SwitchLayout.Show(Layout_Name.Gameplay_Tutorial);
-                            Common.ShowTutorial.Dispatch(_item);
+                            Common.ShowTutorial.Dispatch(tutorial);
                         }
                     }
                 }
@@ -464,11 +464,11 @@ namespace MiroLor.JalreRa.Gameplay
                 {
                     if (building.nodeID == 2)
                     {
-                        ModelItem_Tutorial _item = Common.Tutorials.GetItem("Tutorial_M001_GroupAttack");
-                        if ((_item != null) && (_item.sidCompleted.value == 0))
+                        ModelItem_Tutorial tutorial = Common.Tutorials.GetItem("Tutorial_M001_GroupAttack");
+                        if ((tutorial != null) && (tutorial.sidCompleted.value == 0))
                         {
                             Common.SwitchLayout.Show(Layout_Name.Gameplay_Tutorial);
-                            Common.ShowTutorial.Dispatch(_item);
+                            Common.ShowTutorial.Dispatch(tutorial);
                         }
                     }
                 }
@@ -480,32 +480,32 @@ namespace MiroLor.JalreRa.Gameplay
                 {
                     if (building.nodeID == 0)
                     {
-                        ModelItem_Tutorial _item = Common.Tutorials.GetItem("Tutorial_M002_MassiveAttack_A");
-                        if ((_item != null) && (_item.sidCompleted.value == 0))
+                        ModelItem_Tutorial tutorial = Common.Tutorials.GetItem("Tutorial_M002_MassiveAttack_A");
+                        if ((tutorial != null) && (tutorial.sidCompleted.value == 0))
                         {
                             Common.SwitchLayout.Show(Layout_Name.Gameplay_Tutorial);
-                            Common.ShowTutorial.Dispatch(_item);
+                            Common.ShowTutorial.Dispatch(tutorial);
                         }
 
                         // Capturing node 0 marks tutorial B as completed, and capturing node 2
                         // marks tutorial A. Whichever node falls first shows its own tutorial, and
                         // the other one is then never shown. MaxValue(1) only raises the flag and
                         // never lowers it.
-                        _item = Common.Tutorials.GetItem("Tutorial_M002_MassiveAttack_B");
-                        _item.sidCompleted.MaxValue(1);
+                        tutorial = Common.Tutorials.GetItem("Tutorial_M002_MassiveAttack_B");
+                        tutorial.sidCompleted.MaxValue(1);
                     }
 
                     if (building.nodeID == 2)
                     {
-                        ModelItem_Tutorial _item = Common.Tutorials.GetItem("Tutorial_M002_MassiveAttack_B");
-                        if ((_item != null) && (_item.sidCompleted.value == 0))
+                        ModelItem_Tutorial tutorial = Common.Tutorials.GetItem("Tutorial_M002_MassiveAttack_B");
+                        if ((tutorial != null) && (tutorial.sidCompleted.value == 0))
                         {
                             Common.SwitchLayout.Show(Layout_Name.Gameplay_Tutorial);
-                            Common.ShowTutorial.Dispatch(_item);
+                            Common.ShowTutorial.Dispatch(tutorial);
                         }
 
-                        _item = Common.Tutorials.GetItem("Tutorial_M002_MassiveAttack_A");
-                        _item.sidCompleted.MaxValue(1);
+                        tutorial = Common.Tutorials.GetItem("Tutorial_M002_MassiveAttack_A");
+                        tutorial.sidCompleted.MaxValue(1);
                     }
                 }
             }
@@ -516,21 +516,21 @@ namespace MiroLor.JalreRa.Gameplay
                 {
                     if (building.nodeID == 10)
                     {
-                        ModelItem_Tutorial _item = Common.Tutorials.GetItem("Tutorial_M004_StableAccum");
-                        if ((_item != null) && (_item.sidCompleted.value == 0))
+                        ModelItem_Tutorial tutorial = Common.Tutorials.GetItem("Tutorial_M004_StableAccum");
+                        if ((tutorial != null) && (tutorial.sidCompleted.value == 0))
                         {
                             Common.SwitchLayout.Show(Layout_Name.Gameplay_Tutorial);
-                            Common.ShowTutorial.Dispatch(_item);
+                            Common.ShowTutorial.Dispatch(tutorial);
                         }
                     }
 
                     if (building.nodeID == 6)
                     {
-                        ModelItem_Tutorial _item = Common.Tutorials.GetItem("Tutorial_M004_CannonAccum");
-                        if ((_item != null) && (_item.sidCompleted.value == 0))
+                        ModelItem_Tutorial tutorial = Common.Tutorials.GetItem("Tutorial_M004_CannonAccum");
+                        if ((tutorial != null) && (tutorial.sidCompleted.value == 0))
                         {
                             Common.SwitchLayout.Show(Layout_Name.Gameplay_Tutorial);
-                            Common.ShowTutorial.Dispatch(_item);
+                            Common.ShowTutorial.Dispatch(tutorial);
                         }
                     }
                 }
@@ -945,16 +945,16 @@ namespace MiroLor.JalreRa.Gameplay
             {
                 // Player 0 is left out of the total, so the four balances are shares of the
                 // resources held by players 1–4. For example, with allResources 100 and player 0
-                // holding 20, enemyResources is 80, and player 1 holding 40 shows 0.5. When
-                // enemyResources is 0 or less, the bars keep their previous values and no division
+                // holding 20, playersResources is 80, and player 1 holding 40 shows 0.5. When
+                // playersResources is 0 or less, the bars keep their previous values and no division
                 // by zero happens.
-                var enemyResources = LevelVO_Player.allResources - Level.Player(0).curResources;
-                if (enemyResources > 0)
+                var playersResources = LevelVO_Player.allResources - Level.Player(0).curResources;
+                if (playersResources > 0)
                 {
-                    view.widgetBattleState.player1Balance = Level.Player(1).curResources / enemyResources;
-                    view.widgetBattleState.player2Balance = Level.Player(2).curResources / enemyResources;
-                    view.widgetBattleState.player3Balance = Level.Player(3).curResources / enemyResources;
-                    view.widgetBattleState.player4Balance = Level.Player(4).curResources / enemyResources;
+                    view.widgetBattleState.player1Balance = Level.Player(1).curResources / playersResources;
+                    view.widgetBattleState.player2Balance = Level.Player(2).curResources / playersResources;
+                    view.widgetBattleState.player3Balance = Level.Player(3).curResources / playersResources;
+                    view.widgetBattleState.player4Balance = Level.Player(4).curResources / playersResources;
                 }
             }
 
