@@ -57,28 +57,28 @@ namespace MiroLor.JalreRa.Gameplay
 		{
 			if (view.labelStatus)
 			{
-				string difficult = string.Empty;
+				string difficultyTag = string.Empty;
 
 				// Difficulty is shown 1-based, so the first enum value gives "[Difficulty_1]".
-				int num = (int)Gameplay.Level.currDifficulty + 1;
-				difficult = string.Format("[Difficulty_{0}]", num);
+				int difficultyNumber = (int)Gameplay.Level.currDifficulty + 1;
+				difficultyTag = string.Format("[Difficulty_{0}]", difficultyNumber);
 
 				if (victory)
 				{
 					int        coins      = Gameplay.Level.mission.GetRewardCoins(Gameplay.Level.currDifficulty);
 					int        stars      = Gameplay.Level.mission.GetRewardStars(Gameplay.Level.currDifficulty);
-					string     diff       = Gameplay.Level.mission.GetDifficultyTitle(Gameplay.Level.currDifficulty);
+					string     difficultyTitle = Gameplay.Level.mission.GetDifficultyTitle(Gameplay.Level.currDifficulty);
 					string     status     = Gameplay.Level.mission.GetMissionStatus(Gameplay.Level.currDifficulty);
-					view.labelStatus.text = string.Format(ModelItem_Mission.FormatItemMissionDetail, diff, status, difficult, coins, stars);
+					view.labelStatus.text = string.Format(ModelItem_Mission.FormatItemMissionDetail, difficultyTitle, status, difficultyTag, coins, stars);
 				}
 				else
 				{
 					// A defeat shows the same detail format with zero coins and zero stars.
 					int coins              = 0;
 					int stars              = 0;
-					string diff            = Gameplay.Level.mission.GetDifficultyTitle(Gameplay.Level.currDifficulty);
+					string difficultyTitle = Gameplay.Level.mission.GetDifficultyTitle(Gameplay.Level.currDifficulty);
 					string status          = Gameplay.Level.mission.GetMissionStatus(Gameplay.Level.currDifficulty);
-					view.labelStatus.text = string.Format(ModelItem_Mission.FormatItemMissionDetail,diff,status,difficult,coins,stars);
+					view.labelStatus.text = string.Format(ModelItem_Mission.FormatItemMissionDetail,difficultyTitle,status,difficultyTag,coins,stars);
                 }
 			}
 		}

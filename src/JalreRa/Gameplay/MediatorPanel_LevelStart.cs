@@ -113,14 +113,14 @@ namespace MiroLor.JalreRa.Gameplay
 				
 				textTitleDifficulty = string.Format("[Difficulty_{0}]", difficultyValue);
 
-				int rewardCoints = Level.mission.GetRewardCoins(difficulty);
+				int rewardCoins = Level.mission.GetRewardCoins(difficulty);
 				int rewardStars = Level.mission.GetRewardStars(difficulty);
 
 				string difficultyTitle = Level.mission.GetDifficultyTitle(difficulty);
 
 				string missionStatus = Level.mission.GetMissionStatus(difficulty);
 		
-				label.text = string.Format(ModelItem_Mission.FormatItemMissionDetail, difficultyTitle, missionStatus, textTitleDifficulty, rewardCoints, rewardStars);
+				label.text = string.Format(ModelItem_Mission.FormatItemMissionDetail, difficultyTitle, missionStatus, textTitleDifficulty, rewardCoins, rewardStars);
 			}
 		}
 		

@@ -39,11 +39,11 @@ namespace MiroLor.JalreRa.Gameplay
 			{
 				// Picks one of three map tracks; a missing clip for the drawn index leaves the
 				// music silent.
-				int mapsRandomOrder = ShadowMath.RandomValue(3);
+				int randomTrack = ShadowMath.RandomValue(3);
 
-				if(mapsRandomOrder == 0 && view.musicMap1) { view.audioSourceMusic.clip = view.musicMap1; view.audioSourceMusic.PlayDelayed(0.5f); }
-				if(mapsRandomOrder == 1 && view.musicMap2) { view.audioSourceMusic.clip = view.musicMap2; view.audioSourceMusic.PlayDelayed(0.5f); }
-				if(mapsRandomOrder == 2 && view.musicMap3) { view.audioSourceMusic.clip = view.musicMap3; view.audioSourceMusic.PlayDelayed(0.5f); }
+				if(randomTrack == 0 && view.musicMap1) { view.audioSourceMusic.clip = view.musicMap1; view.audioSourceMusic.PlayDelayed(0.5f); }
+				if(randomTrack == 1 && view.musicMap2) { view.audioSourceMusic.clip = view.musicMap2; view.audioSourceMusic.PlayDelayed(0.5f); }
+				if(randomTrack == 2 && view.musicMap3) { view.audioSourceMusic.clip = view.musicMap3; view.audioSourceMusic.PlayDelayed(0.5f); }
 			}
 
 
