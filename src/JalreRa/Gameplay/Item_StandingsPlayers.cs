@@ -21,8 +21,8 @@ namespace MiroLor.JalreRa.Gameplay
 
         float _curCounter;
         float _maxCounter;
-        float _curValue;
-        float _maxValue = 1;
+        float _elapsedTime;
+        float _playTime = 1;
         float _player1Balance;
         float _player2Balance;
         float _player3Balance;
@@ -91,9 +91,9 @@ namespace MiroLor.JalreRa.Gameplay
             _maxCounter = Mathf.Max(_maxCounter, _player3Balance);
             _player4Balance = Mathf.Max(0, p4);
             _maxCounter = Mathf.Max(_maxCounter, _player4Balance);
-            _curValue = 0;
-            // Restarting _curValue at zero below _maxValue is what starts the animation in Update.
-            _maxValue = time;
+            _elapsedTime = 0;
+            // Restarting _elapsedTime at zero below _playTime is what starts the animation in Update.
+            _playTime = time;
         }
 
         private void UpdateSliderPlayer(bool winner, UISlider slider, int player)
@@ -113,14 +113,14 @@ namespace MiroLor.JalreRa.Gameplay
         }
         private void Update()
         {
-            if( _curValue < _maxValue)
+            if( _elapsedTime < _playTime)
             {
-                _curValue += Time.deltaTime;
+                _elapsedTime += Time.deltaTime;
                 // On the final frame the value is pinned to the end so the last fill is exact, and
                 // winners are decided once.
-                if(_curValue >= _maxValue)
+                if(_elapsedTime >= _playTime)
                 {
-                    _curValue = _maxValue;
+                    _elapsedTime = _playTime;
                     UpdateSliderPlayer( _player1Balance >= _maxCounter, sliderPlayer1, 1);
                     UpdateSliderPlayer( _player2Balance >= _maxCounter, sliderPlayer2, 2);
                     UpdateSliderPlayer( _player3Balance >= _maxCounter, sliderPlayer3, 3);
@@ -128,7 +128,7 @@ namespace MiroLor.JalreRa.Gameplay
                 }
                 // The shared counter rises from 0 to the top balance; e.g. at half time with a top
                 // of 80 it reads 40, and a player with 30 is already capped at 30.
-                _curCounter = Mathf.Lerp(0,_maxCounter,_curValue/_maxValue);
+                _curCounter = Mathf.Lerp(0,_maxCounter,_elapsedTime/_playTime);
                 // A top balance of zero would divide by zero, so every bar then reads empty.
                 sliderPlayer1.value = _maxCounter>0 ? Mathf.Min(_curCounter, _player1Balance) / _maxCounter : 0;
                 sliderPlayer2.value = _maxCounter>0 ? Mathf.Min(_curCounter, _player2Balance) / _maxCounter : 0;
