@@ -371,7 +371,7 @@ namespace MiroLor.JalreRa.Gameplay
             if(progressBarUpgrade)
             {
                 // From level 5 on the upgrade bar is shown full.
-                if(building.level<5)
+                if(building.level<LevelVO_Building.MaxLevel)
                 {
                     progressBarUpgrade.value = building.progressUpgradeValue;
                 }

@@ -110,7 +110,7 @@ namespace MiroLor.JalreRa.Gameplay
 
 			// Five colour slots; slot 0 reuses ColorNames[1], so it gets the same unit sprites as
 			// slot 1 while buildings use ColorNames[0].
-			for( int i = 0; i < 5; i++ )
+			for( int i = 0; i < LevelVO_Player.maxPlayers; i++ )
 			{
 				if( i == 0 )
 					spriteNameInfix = LevelVO_Player.ColorNames[ 1 ];
@@ -158,7 +158,7 @@ namespace MiroLor.JalreRa.Gameplay
 			LevelVO_Building.spritesetStable  = new List< SFSpriteset >();
 			LevelVO_Building.spritesetTown    = new List< SFSpriteset >();
 
-			for( int i = 0; i < 5; i++ )
+			for( int i = 0; i < LevelVO_Player.maxPlayers; i++ )
 			{
 				spriteNameInfix = LevelVO_Player.ColorNames[ i ];
 
