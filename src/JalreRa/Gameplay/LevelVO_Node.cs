@@ -83,7 +83,7 @@ namespace MiroLor.JalreRa.Gameplay
 
 			formations = new List<List<Vector2>>();
 			// The layout at index i belongs to (FormationSet)i. Width is twice size.x.
-			for(int i = 0; i < 8; i++)
+			for(int i = 0; i < (int)FormationSet.Count; i++)
 			{
 				formations.Add(GetFormation((FormationSet)i, size.x * 2));
 			}
