@@ -64,8 +64,8 @@ namespace MiroLor.JalreRa.Gameplay
             List<UISpriteData> spriteset = leader ? army.spritesetLeader : army.spritesetNormal;
             if (spriteset != null && spriteset.Count > 0)
             {
-                float a = (squad.angle % 360.0f + 360.0f) % 360.0f;
-                int slot = (int)(a / 360.0f * spriteset.Count + 0.5f) % spriteset.Count;
+                float facing = (squad.angle % 360.0f + 360.0f) % 360.0f;
+                int slot = (int)(facing / 360.0f * spriteset.Count + 0.5f) % spriteset.Count;
                 sprite = spriteset[slot];
             }
         }
