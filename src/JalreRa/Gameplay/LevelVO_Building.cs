@@ -464,9 +464,9 @@ namespace MiroLor.JalreRa.Gameplay
             {
                 // Overflow drains back toward max at least one unit per step, faster the larger
                 // the excess, and the drained amount feeds the upgrade charge.
-                float temp = (currentPopulation - maxPopulation) * Model_Level.DeltaFrameTime * 0.1f + 1.0f;
-                currentPopulation -= temp;
-                chargeUpgrade += temp;
+                float drained = (currentPopulation - maxPopulation) * Model_Level.DeltaFrameTime * 0.1f + 1.0f;
+                currentPopulation -= drained;
+                chargeUpgrade += drained;
             }
 
             // A loop, so a large charge can raise several levels in one step; each pass uses the
@@ -662,35 +662,35 @@ namespace MiroLor.JalreRa.Gameplay
                 int count = listOfRoutes[target.ID].Count;
 
                 int bestCasualties = Int32.MaxValue;
-                float bestLength = Single.MaxValue;
+                float bestTime = Single.MaxValue;
                 // Extra time for the last squad to leave home: the number of squads times the
                 // spawn interval, scaled by speed.
                 float additTime = (ProjectedArmySize / (float)LevelVO_Army.unitsInFormation)*LevelVO_Army.timeSpawn / curArmySpeed;
 
                 for (int i = 0; i < count; i++)
                 {
-                    Route temp = listOfRoutes[target.ID][i];
-                    temp.unitTime = temp.length / curArmySpeed / BaseSpeedArmy;
-                    temp.armyTime = temp.unitTime + additTime;
-                    temp.available = true;
-                    for (int j = 1; j < temp.way.Count; j++)
+                    Route candidate = listOfRoutes[target.ID][i];
+                    candidate.unitTime = candidate.length / curArmySpeed / BaseSpeedArmy;
+                    candidate.armyTime = candidate.unitTime + additTime;
+                    candidate.available = true;
+                    for (int j = 1; j < candidate.way.Count; j++)
                     {
                         // The check starts at j = 1, so way[0] is skipped; any later building with
                         // another owner blocks the route unless ignoreAvailable is set.
-                        if (playerID != temp.way[j].playerID && !ignoreAvailable)
+                        if (playerID != candidate.way[j].playerID && !ignoreAvailable)
                         {
-                            temp.available = false;
+                            candidate.available = false;
                             break;
                         }
                     }
-                    if (!temp.available)
+                    if (!candidate.available)
                         continue;
-                    temp.casualties = 0;
-                    if (temp.zones != null)
+                    candidate.casualties = 0;
+                    if (candidate.zones != null)
                     {
-                        for (int j = 0; j < temp.zones.Count; j++)
+                        for (int j = 0; j < candidate.zones.Count; j++)
                         {
-                            Zone zone = temp.zones[j];
+                            Zone zone = candidate.zones[j];
                             if (playerID != zone.self.playerID)
                             {
                                 // Time spent inside each enemy turret's range at its current
@@ -698,24 +698,24 @@ namespace MiroLor.JalreRa.Gameplay
                                 // at one shot per curCostEffect.
                                 float time = zone.length[zone.self.level - 1] / curArmySpeed / BaseSpeedArmy;
                                 time += additTime;
-                                temp.casualties += (int)(time / zone.self.curCostEffect);
+                                candidate.casualties += (int)(time / zone.self.curCostEffect);
                             }
                         }
                     }
-                    if (temp.casualties < 0)
-                        temp.casualties = 0;
+                    if (candidate.casualties < 0)
+                        candidate.casualties = 0;
                     // Fewest expected casualties wins; shorter unit travel time breaks ties.
                     // Returns null when no route is available.
-                    if (temp.casualties < bestCasualties)
+                    if (candidate.casualties < bestCasualties)
                     {
-                        bestCasualties = temp.casualties;
-                        bestLength = temp.unitTime;
-                        route = temp;
+                        bestCasualties = candidate.casualties;
+                        bestTime = candidate.unitTime;
+                        route = candidate;
                     }
-                    else if (temp.casualties == bestCasualties && temp.unitTime < bestLength)
+                    else if (candidate.casualties == bestCasualties && candidate.unitTime < bestTime)
                     {
-                        bestLength = temp.unitTime;
-                        route = temp;
+                        bestTime = candidate.unitTime;
+                        route = candidate;
                     }
                 }
             }
