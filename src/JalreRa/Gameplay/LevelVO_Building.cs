@@ -404,10 +404,10 @@ namespace MiroLor.JalreRa.Gameplay
             _level = level;
             currentPopulation = 0.0f;
             reservePopulation = 0.0f;
-            // The sizes here and the loops over 5 assume at most five players, indexed by
-            // playerID.
-            hateFactor = new float[5];
-            stupFactor = new float[5];
+            // One entry per player, indexed by playerID; the loops over them also run to
+            // maxPlayers.
+            hateFactor = new float[LevelVO_Player.maxPlayers];
+            stupFactor = new float[LevelVO_Player.maxPlayers];
             listOfNeighbors = new List<Neighbor>();
         }
 
@@ -501,7 +501,7 @@ namespace MiroLor.JalreRa.Gameplay
                     chargeAction -= curCostEffect;
                 }
             }
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < LevelVO_Player.maxPlayers; i++)
             {
                 if (stupFactor[i] > 0.0f)
                 {
@@ -511,18 +511,18 @@ namespace MiroLor.JalreRa.Gameplay
             _underAttack = 0;
             // The count is of distinct neighboring enemy players who are awake, not of neighbors:
             // each player adds at most 1.
-            int[] c = new int[5];
+            int[] awakeEnemy = new int[LevelVO_Player.maxPlayers];
             for (int i = 0; i < listOfNeighbors.Count; i++)
             {
                 Neighbor neighbor = listOfNeighbors[i];
                 if (neighbor.self.playerID != playerID && !_level.players[neighbor.self.playerID].sleep)
                 {
-                    c[neighbor.self.playerID] = 1;
+                    awakeEnemy[neighbor.self.playerID] = 1;
                 }
             }
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < LevelVO_Player.maxPlayers; i++)
             {
-                _underAttack += c[i];
+                _underAttack += awakeEnemy[i];
             }
             changedState.Dispatch(this);
         }
