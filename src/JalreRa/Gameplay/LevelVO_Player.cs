@@ -664,9 +664,9 @@ namespace MiroLor.JalreRa.Gameplay
         {
             for (Enum_Skills i = 0; (int) i < (int)Enum_Skills.Count; i = (Enum_Skills) ((int) i + 1))
             {
-                float value1 = ID == 1 ? PlayerCurrSkillValue[(int) i] : Enemy0CurrSkillValue[(int) i];
-                float value2 = ID == 1 ? PlayerCurrBoostValue[(int) i] : Enemy0CurrBoostValue[(int) i];
-                float value3 = ID == 1 ? PlayerCurrBoostDuration[(int) i] : Enemy0CurrBoostDuration[(int) i];
+                float skillValue = ID == 1 ? PlayerCurrSkillValue[(int) i] : Enemy0CurrSkillValue[(int) i];
+                float boostValue = ID == 1 ? PlayerCurrBoostValue[(int) i] : Enemy0CurrBoostValue[(int) i];
+                float boostDuration = ID == 1 ? PlayerCurrBoostDuration[(int) i] : Enemy0CurrBoostDuration[(int) i];
 
                 switch (i)
                 {
@@ -679,12 +679,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -693,12 +693,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -707,12 +707,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -721,12 +721,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -735,12 +735,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -749,12 +749,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -763,9 +763,9 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] < 1.0f)
                             {
                                 // For WarEnergy and WarTrophy the timer is a charge from 0 to 1.
-                                // It fills over value3 seconds scaled by skill, so the defaults of
+                                // It fills over boostDuration seconds scaled by skill, so the defaults of
                                 // 1.0 and 10.0 fill it from empty in 10 seconds.
-                                boostTimers[(int) i] += ((Model_Level.DeltaFrameTime * value1) / value3);
+                                boostTimers[(int) i] += ((Model_Level.DeltaFrameTime * skillValue) / boostDuration);
                             }
 
                             if (boostTimers[(int) i] > 1.0f)
@@ -779,7 +779,7 @@ namespace MiroLor.JalreRa.Gameplay
                         {
                             if (boostTimers[(int) i] < 1.0f)
                             {
-                                boostTimers[(int) i] += ((Model_Level.DeltaFrameTime * value1) / value3);
+                                boostTimers[(int) i] += ((Model_Level.DeltaFrameTime * skillValue) / boostDuration);
                             }
 
                             if (boostTimers[(int) i] > 1.0f)
