@@ -1241,7 +1241,7 @@ namespace MiroLor.JalreRa.Gameplay
                 return timeout;
             }
 
-            var listOfRoutes = new List<LevelVO_Building>();
+            var listOfMyBuildings = new List<LevelVO_Building>();
             var listOfActiveBuildings = _level.listOfBuildings;
             var listOfAccum = new List<IndexSourceRaiting>();
 
@@ -1263,27 +1263,27 @@ namespace MiroLor.JalreRa.Gameplay
                 if (building.curBuildingSpeed < 0.1f)
                     continue;
 
-                listOfRoutes.Add(building);
+                listOfMyBuildings.Add(building);
 
                 LevelVO_Building.Route route = building.GetRoute(bestTarget.target);
                 if (route == null)
                     continue;
 
-                IndexSourceRaiting indexSupportRating = new IndexSourceRaiting();
-                indexSupportRating.route = route;
-                indexSupportRating.source = building;
+                IndexSourceRaiting indexSourceRaiting = new IndexSourceRaiting();
+                indexSourceRaiting.route = route;
+                indexSourceRaiting.source = building;
                 // The gathering point favours strong, fast armies on routes with few casualties
                 // and short unitTime toward bestTarget.
-                indexSupportRating.index = building.curArmyArmor * building.curArmyPower * building.curArmySpeed / route.casualties / route.unitTime;
+                indexSourceRaiting.index = building.curArmyArmor * building.curArmyPower * building.curArmySpeed / route.casualties / route.unitTime;
 
-                listOfAccum.Add(indexSupportRating);
+                listOfAccum.Add(indexSourceRaiting);
 
-                Log("   >INFO " + indexSupportRating.source.ID + " :" + route.casualties + " :" + indexSupportRating.index);
+                Log("   >INFO " + indexSourceRaiting.source.ID + " :" + route.casualties + " :" + indexSourceRaiting.index);
             }
 
             // Regrouping needs at least two qualifying buildings: one to gather at and one to send
             // from.
-            if (listOfRoutes.Count < 2)
+            if (listOfMyBuildings.Count < 2)
             {
                 Log("   >EXIT my<2");
                 return timeout;
@@ -1301,10 +1301,10 @@ namespace MiroLor.JalreRa.Gameplay
 
             var supports = new List<IndexSupportRating>();
 
-            int countI = listOfRoutes.Count;
+            int countI = listOfMyBuildings.Count;
             for (int i = 0; i < countI; i++)
             {
-                LevelVO_Building lvl_building = listOfRoutes[i];
+                LevelVO_Building lvl_building = listOfMyBuildings[i];
                 if (regroupBuilding.source == lvl_building)
                     continue;
 
