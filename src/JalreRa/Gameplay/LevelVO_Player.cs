@@ -918,7 +918,7 @@ namespace MiroLor.JalreRa.Gameplay
                 float timeMin = float.MaxValue;
                 float timeMax = float.MinValue;
                 float timeSum = 0;
-                float timeMax1 = float.MinValue;
+                float timeMaxAll = float.MinValue;
                 float syncCount = 0;
                 float syncFactor = 1.0f;
                 
@@ -953,12 +953,12 @@ namespace MiroLor.JalreRa.Gameplay
 
                     }
 
-                    // timeMax1 tracks the slowest arrival among all added sources, including those
+                    // timeMaxAll tracks the slowest arrival among all added sources, including those
                     // with no casualties, because the target keeps growing until the last army
                     // lands.
-                    timeMax1 = Mathf.Max(timeMax1, iData.route.armyTime);
+                    timeMaxAll = Mathf.Max(timeMaxAll, iData.route.armyTime);
 
-                    float projDamage = needDamage + (lvl_target.ProjectedGrowth(timeMax1) * lvl_target.curBuildingArmor);
+                    float projDamage = needDamage + (lvl_target.ProjectedGrowth(timeMaxAll) * lvl_target.curBuildingArmor);
 
                     LogA(" --- INFO sumProjDamage = " + indexTargetRaiting.sumProjDamage + " sumCasualites =" + indexTargetRaiting.sumCasualites);
 
@@ -1159,8 +1159,8 @@ namespace MiroLor.JalreRa.Gameplay
             LevelVO_Building.SortByIndexForSupport(listOfMyBuildings);
             LevelVO_Building.SortByIndexForProtect(listOfMyDestitutes);
 
-            float sumPopulation1 = 0.0f;
-            float minPopulation1 = 0.0f;
+            float dstSumPopulation = 0.0f;
+            float dstMinPopulation = 0.0f;
 
             var supports = new List<IndexSupportRating>();
 
@@ -1169,8 +1169,8 @@ namespace MiroLor.JalreRa.Gameplay
             {
                 LevelVO_Building dstB = listOfMyDestitutes[i];
 
-                sumPopulation1 = GetSumPopulation(dstB, true);
-                minPopulation1 = GetMinPopulation(dstB) * 0.5f;
+                dstSumPopulation = GetSumPopulation(dstB, true);
+                dstMinPopulation = GetMinPopulation(dstB) * 0.5f;
 
                 LevelVO_Building.Route route;
 
@@ -1179,7 +1179,7 @@ namespace MiroLor.JalreRa.Gameplay
                 {
                     LevelVO_Building srcB = listOfMyBuildings[j];
 
-                    float needSupport = (minPopulation1 - sumPopulation1);
+                    float needSupport = (dstMinPopulation - dstSumPopulation);
                     float haveSupport = srcB.ProjectedArmySize;
 
                     route = srcB.GetRoute(dstB);
@@ -1404,7 +1404,7 @@ namespace MiroLor.JalreRa.Gameplay
             LevelVO_Building.SortByIndexForSupport(listOfMyBuildings);
             LevelVO_Building.SortByIndexForUpgrade(listOfMyDestitutes);
 
-            float sumPopulation1 = 0.0f;
+            float dstSumPopulation = 0.0f;
 
             var supports = new List<IndexSupportRating>();
 
@@ -1413,7 +1413,7 @@ namespace MiroLor.JalreRa.Gameplay
             {
                 LevelVO_Building lvl_destitutes = listOfMyDestitutes[i];
 
-                sumPopulation1 = GetSumPopulation(lvl_destitutes, true);
+                dstSumPopulation = GetSumPopulation(lvl_destitutes, true);
 
                 LevelVO_Building.Route route;
 
@@ -1422,7 +1422,7 @@ namespace MiroLor.JalreRa.Gameplay
                 {
                     LevelVO_Building lvl_building = listOfMyBuildings[j];
 
-                    float needUpgrade = lvl_destitutes.curCostUpgrade + lvl_destitutes.maxPopulation - sumPopulation1;
+                    float needUpgrade = lvl_destitutes.curCostUpgrade + lvl_destitutes.maxPopulation - dstSumPopulation;
                     float haveUpgrade = lvl_building.ProjectedArmySize;
 
                     route = lvl_building.GetRoute(lvl_destitutes);
