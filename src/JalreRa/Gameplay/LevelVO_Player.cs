@@ -664,9 +664,9 @@ namespace MiroLor.JalreRa.Gameplay
         {
             for (Enum_Skills i = 0; (int) i < (int)Enum_Skills.Count; i = (Enum_Skills) ((int) i + 1))
             {
-                float value1 = ID == 1 ? PlayerCurrSkillValue[(int) i] : Enemy0CurrSkillValue[(int) i];
-                float value2 = ID == 1 ? PlayerCurrBoostValue[(int) i] : Enemy0CurrBoostValue[(int) i];
-                float value3 = ID == 1 ? PlayerCurrBoostDuration[(int) i] : Enemy0CurrBoostDuration[(int) i];
+                float skillValue = ID == 1 ? PlayerCurrSkillValue[(int) i] : Enemy0CurrSkillValue[(int) i];
+                float boostValue = ID == 1 ? PlayerCurrBoostValue[(int) i] : Enemy0CurrBoostValue[(int) i];
+                float boostDuration = ID == 1 ? PlayerCurrBoostDuration[(int) i] : Enemy0CurrBoostDuration[(int) i];
 
                 switch (i)
                 {
@@ -679,12 +679,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -693,12 +693,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -707,12 +707,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -721,12 +721,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -735,12 +735,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -749,12 +749,12 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] > 0.0f)
                             {
                                 boostTimers[(int) i] -= Model_Level.DeltaFrameTime;
-                                skillPoints[(int) i] = (value1 * value2);
+                                skillPoints[(int) i] = (skillValue * boostValue);
                             }
                             else
                             {
                                 boostTimers[(int) i] = 0.0f;
-                                skillPoints[(int) i] = value1;
+                                skillPoints[(int) i] = skillValue;
                             }
                             break;
                         }
@@ -763,9 +763,9 @@ namespace MiroLor.JalreRa.Gameplay
                             if (boostTimers[(int) i] < 1.0f)
                             {
                                 // For WarEnergy and WarTrophy the timer is a charge from 0 to 1.
-                                // It fills over value3 seconds scaled by skill, so the defaults of
+                                // It fills over boostDuration seconds scaled by skill, so the defaults of
                                 // 1.0 and 10.0 fill it from empty in 10 seconds.
-                                boostTimers[(int) i] += ((Model_Level.DeltaFrameTime * value1) / value3);
+                                boostTimers[(int) i] += ((Model_Level.DeltaFrameTime * skillValue) / boostDuration);
                             }
 
                             if (boostTimers[(int) i] > 1.0f)
@@ -779,7 +779,7 @@ namespace MiroLor.JalreRa.Gameplay
                         {
                             if (boostTimers[(int) i] < 1.0f)
                             {
-                                boostTimers[(int) i] += ((Model_Level.DeltaFrameTime * value1) / value3);
+                                boostTimers[(int) i] += ((Model_Level.DeltaFrameTime * skillValue) / boostDuration);
                             }
 
                             if (boostTimers[(int) i] > 1.0f)
@@ -918,7 +918,7 @@ namespace MiroLor.JalreRa.Gameplay
                 float timeMin = float.MaxValue;
                 float timeMax = float.MinValue;
                 float timeSum = 0;
-                float timeMax1 = float.MinValue;
+                float timeMaxAll = float.MinValue;
                 float syncCount = 0;
                 float syncFactor = 1.0f;
                 
@@ -953,12 +953,12 @@ namespace MiroLor.JalreRa.Gameplay
 
                     }
 
-                    // timeMax1 tracks the slowest arrival among all added sources, including those
+                    // timeMaxAll tracks the slowest arrival among all added sources, including those
                     // with no casualties, because the target keeps growing until the last army
                     // lands.
-                    timeMax1 = Mathf.Max(timeMax1, iData.route.armyTime);
+                    timeMaxAll = Mathf.Max(timeMaxAll, iData.route.armyTime);
 
-                    float projDamage = needDamage + (lvl_target.ProjectedGrowth(timeMax1) * lvl_target.curBuildingArmor);
+                    float projDamage = needDamage + (lvl_target.ProjectedGrowth(timeMaxAll) * lvl_target.curBuildingArmor);
 
                     LogA(" --- INFO sumProjDamage = " + indexTargetRaiting.sumProjDamage + " sumCasualites =" + indexTargetRaiting.sumCasualites);
 
@@ -1159,8 +1159,8 @@ namespace MiroLor.JalreRa.Gameplay
             LevelVO_Building.SortByIndexForSupport(listOfMyBuildings);
             LevelVO_Building.SortByIndexForProtect(listOfMyDestitutes);
 
-            float sumPopulation1 = 0.0f;
-            float minPopulation1 = 0.0f;
+            float dstSumPopulation = 0.0f;
+            float dstMinPopulation = 0.0f;
 
             var supports = new List<IndexSupportRating>();
 
@@ -1169,8 +1169,8 @@ namespace MiroLor.JalreRa.Gameplay
             {
                 LevelVO_Building dstB = listOfMyDestitutes[i];
 
-                sumPopulation1 = GetSumPopulation(dstB, true);
-                minPopulation1 = GetMinPopulation(dstB) * 0.5f;
+                dstSumPopulation = GetSumPopulation(dstB, true);
+                dstMinPopulation = GetMinPopulation(dstB) * 0.5f;
 
                 LevelVO_Building.Route route;
 
@@ -1179,7 +1179,7 @@ namespace MiroLor.JalreRa.Gameplay
                 {
                     LevelVO_Building srcB = listOfMyBuildings[j];
 
-                    float needSupport = (minPopulation1 - sumPopulation1);
+                    float needSupport = (dstMinPopulation - dstSumPopulation);
                     float haveSupport = srcB.ProjectedArmySize;
 
                     route = srcB.GetRoute(dstB);
@@ -1241,7 +1241,7 @@ namespace MiroLor.JalreRa.Gameplay
                 return timeout;
             }
 
-            var listOfRoutes = new List<LevelVO_Building>();
+            var listOfMyBuildings = new List<LevelVO_Building>();
             var listOfActiveBuildings = _level.listOfBuildings;
             var listOfAccum = new List<IndexSourceRaiting>();
 
@@ -1263,27 +1263,27 @@ namespace MiroLor.JalreRa.Gameplay
                 if (building.curBuildingSpeed < 0.1f)
                     continue;
 
-                listOfRoutes.Add(building);
+                listOfMyBuildings.Add(building);
 
                 LevelVO_Building.Route route = building.GetRoute(bestTarget.target);
                 if (route == null)
                     continue;
 
-                IndexSourceRaiting indexSupportRating = new IndexSourceRaiting();
-                indexSupportRating.route = route;
-                indexSupportRating.source = building;
+                IndexSourceRaiting indexSourceRaiting = new IndexSourceRaiting();
+                indexSourceRaiting.route = route;
+                indexSourceRaiting.source = building;
                 // The gathering point favours strong, fast armies on routes with few casualties
                 // and short unitTime toward bestTarget.
-                indexSupportRating.index = building.curArmyArmor * building.curArmyPower * building.curArmySpeed / route.casualties / route.unitTime;
+                indexSourceRaiting.index = building.curArmyArmor * building.curArmyPower * building.curArmySpeed / route.casualties / route.unitTime;
 
-                listOfAccum.Add(indexSupportRating);
+                listOfAccum.Add(indexSourceRaiting);
 
-                Log("   >INFO " + indexSupportRating.source.ID + " :" + route.casualties + " :" + indexSupportRating.index);
+                Log("   >INFO " + indexSourceRaiting.source.ID + " :" + route.casualties + " :" + indexSourceRaiting.index);
             }
 
             // Regrouping needs at least two qualifying buildings: one to gather at and one to send
             // from.
-            if (listOfRoutes.Count < 2)
+            if (listOfMyBuildings.Count < 2)
             {
                 Log("   >EXIT my<2");
                 return timeout;
@@ -1301,10 +1301,10 @@ namespace MiroLor.JalreRa.Gameplay
 
             var supports = new List<IndexSupportRating>();
 
-            int countI = listOfRoutes.Count;
+            int countI = listOfMyBuildings.Count;
             for (int i = 0; i < countI; i++)
             {
-                LevelVO_Building lvl_building = listOfRoutes[i];
+                LevelVO_Building lvl_building = listOfMyBuildings[i];
                 if (regroupBuilding.source == lvl_building)
                     continue;
 
@@ -1404,7 +1404,7 @@ namespace MiroLor.JalreRa.Gameplay
             LevelVO_Building.SortByIndexForSupport(listOfMyBuildings);
             LevelVO_Building.SortByIndexForUpgrade(listOfMyDestitutes);
 
-            float sumPopulation1 = 0.0f;
+            float dstSumPopulation = 0.0f;
 
             var supports = new List<IndexSupportRating>();
 
@@ -1413,7 +1413,7 @@ namespace MiroLor.JalreRa.Gameplay
             {
                 LevelVO_Building lvl_destitutes = listOfMyDestitutes[i];
 
-                sumPopulation1 = GetSumPopulation(lvl_destitutes, true);
+                dstSumPopulation = GetSumPopulation(lvl_destitutes, true);
 
                 LevelVO_Building.Route route;
 
@@ -1422,7 +1422,7 @@ namespace MiroLor.JalreRa.Gameplay
                 {
                     LevelVO_Building lvl_building = listOfMyBuildings[j];
 
-                    float needUpgrade = lvl_destitutes.curCostUpgrade + lvl_destitutes.maxPopulation - sumPopulation1;
+                    float needUpgrade = lvl_destitutes.curCostUpgrade + lvl_destitutes.maxPopulation - dstSumPopulation;
                     float haveUpgrade = lvl_building.ProjectedArmySize;
 
                     route = lvl_building.GetRoute(lvl_destitutes);
