@@ -167,7 +167,7 @@ namespace MiroLor.JalreRa
         /// </summary>
         public float GetSkillValue(int level)
         {
-            float alpha = (float)level / (float)(MaxSkill - MinSkill);
+            float alpha = (float)level / (MaxSkill - MinSkill);
 
             return Mathf.Lerp(_minSkillValue, _maxSkillValue, alpha);
         }
@@ -201,14 +201,14 @@ namespace MiroLor.JalreRa
         /// </summary>
         public float GetBoostValue(int level)
         {
-            float alpha = (float)level / (float)(MaxBoost - MinBoost);
+            float alpha = (float)level / (MaxBoost - MinBoost);
 
             return Mathf.Lerp(_minBoostValue, _maxBoostValue, alpha);
         }
 
         public float GetBoostDuration(int level)
         {
-            float alpha = (float)level / (float)(MaxBoost - MinBoost);
+            float alpha = (float)level / (MaxBoost - MinBoost);
 
             return Mathf.Lerp(_minBoostDuration, _maxBoostDuration, alpha);
         }

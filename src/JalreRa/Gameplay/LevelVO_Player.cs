@@ -606,7 +606,7 @@ namespace MiroLor.JalreRa.Gameplay
                 _counters[j] = 0;
             }
 
-            for (Enum_Skills i = 0; (int) i < (int)Enum_Skills.Count; i = (Enum_Skills) ((int) i + 1))
+            for (Enum_Skills i = 0; i < Enum_Skills.Count; i++)
             {
                 float value = ID == 1 ? PlayerCurrSkillValue[(int) i] : Enemy0CurrSkillValue[(int) i];
                 boostTimers[(int) i] = 0.0f;
@@ -662,7 +662,7 @@ namespace MiroLor.JalreRa.Gameplay
 
         public override void SyncUpdate()
         {
-            for (Enum_Skills i = 0; (int) i < (int)Enum_Skills.Count; i = (Enum_Skills) ((int) i + 1))
+            for (Enum_Skills i = 0; i < Enum_Skills.Count; i++)
             {
                 float skillValue = ID == 1 ? PlayerCurrSkillValue[(int) i] : Enemy0CurrSkillValue[(int) i];
                 float boostValue = ID == 1 ? PlayerCurrBoostValue[(int) i] : Enemy0CurrBoostValue[(int) i];
@@ -887,7 +887,7 @@ namespace MiroLor.JalreRa.Gameplay
                     indexSourceRaiting.source = lvl_source;
                     // Survival is the share of the army expected to arrive, floored at 0. Example:
                     // 5 casualties from a projected army of 20 gives 0.75.
-                    indexSourceRaiting.survivalRate = Mathf.Max(0.0f, 1.0f - ((float) route.casualties / (float) lvl_source.ProjectedArmySize));
+                    indexSourceRaiting.survivalRate = Mathf.Max(0.0f, 1.0f - ((float) route.casualties / lvl_source.ProjectedArmySize));
 
                     indexSourceRaiting.localProjDamage = lvl_source.ProjectedArmySize * lvl_source.curArmyPower;
                     indexSourceRaiting.localCasualties = route.casualties * lvl_source.curArmyPower;
@@ -1186,7 +1186,7 @@ namespace MiroLor.JalreRa.Gameplay
                     if (route == null)
                         continue;
 
-                    float survivalRate = Mathf.Max(0.0f, 1.0f - ((float) route.casualties / (float) srcB.ProjectedArmySize));
+                    float survivalRate = Mathf.Max(0.0f, 1.0f - ((float) route.casualties / srcB.ProjectedArmySize));
 
                     Log("haveSupport=" + haveSupport + " survivalRate=" + survivalRate);
 
@@ -1320,7 +1320,7 @@ namespace MiroLor.JalreRa.Gameplay
 
                 IndexSupportRating indexSupportRating = new IndexSupportRating();
                 indexSupportRating.route = route;
-                indexSupportRating.survivalRate = Mathf.Max(0.0f, 1.0f - ((float) route.casualties / (float) lvl_building.ProjectedArmySize));
+                indexSupportRating.survivalRate = Mathf.Max(0.0f, 1.0f - ((float) route.casualties / lvl_building.ProjectedArmySize));
                 // This ranks donors by surviving troops per unit of travel time to the gathering
                 // point.
                 indexSupportRating.profitSupport = (indexSupportRating.survivalRate * lvl_building.ProjectedArmySize) / route.unitTime;
@@ -1429,7 +1429,7 @@ namespace MiroLor.JalreRa.Gameplay
                     if (route == null)
                         continue;
 
-                    float survivalRate = Mathf.Max(0.0f, 1.0f - ((float) route.casualties / (float) lvl_building.ProjectedArmySize));
+                    float survivalRate = Mathf.Max(0.0f, 1.0f - ((float) route.casualties / lvl_building.ProjectedArmySize));
 
                     Log("haveUpgrade=" + haveUpgrade + " survivalRate=" + survivalRate);
 

@@ -88,10 +88,10 @@ namespace MiroLor.JalreRa.Gameplay
 			if (view.itemKilledUnits)
 			{
 				// Players 1 to 4 are always read, so the level must provide all four.
-				float val1 = (float)Gameplay.Level.Player(1).GetCounter(LevelVO_Player.Counters.KilledUnits_All);
-				float val2 = (float)Gameplay.Level.Player(2).GetCounter(LevelVO_Player.Counters.KilledUnits_All);
-				float val3 = (float)Gameplay.Level.Player(3).GetCounter(LevelVO_Player.Counters.KilledUnits_All);
-				float val4 = (float)Gameplay.Level.Player(4).GetCounter(LevelVO_Player.Counters.KilledUnits_All);
+				float val1 = Gameplay.Level.Player(1).GetCounter(LevelVO_Player.Counters.KilledUnits_All);
+				float val2 = Gameplay.Level.Player(2).GetCounter(LevelVO_Player.Counters.KilledUnits_All);
+				float val3 = Gameplay.Level.Player(3).GetCounter(LevelVO_Player.Counters.KilledUnits_All);
+				float val4 = Gameplay.Level.Player(4).GetCounter(LevelVO_Player.Counters.KilledUnits_All);
 			
 				// Each bar animates over 2 seconds.
 				view.itemKilledUnits.Play(val1, val2, val3, val4, 2.0f);
@@ -99,10 +99,10 @@ namespace MiroLor.JalreRa.Gameplay
 		
 			if (view.itemCapturedBuildings)
 			{
-				float val1 = (float)Gameplay.Level.Player(1).GetCounter(LevelVO_Player.Counters.CapturedBuildings_All);
-				float val2 = (float)Gameplay.Level.Player(2).GetCounter(LevelVO_Player.Counters.CapturedBuildings_All);
-				float val3 = (float)Gameplay.Level.Player(3).GetCounter(LevelVO_Player.Counters.CapturedBuildings_All);
-				float val4 = (float)Gameplay.Level.Player(4).GetCounter(LevelVO_Player.Counters.CapturedBuildings_All);
+				float val1 = Gameplay.Level.Player(1).GetCounter(LevelVO_Player.Counters.CapturedBuildings_All);
+				float val2 = Gameplay.Level.Player(2).GetCounter(LevelVO_Player.Counters.CapturedBuildings_All);
+				float val3 = Gameplay.Level.Player(3).GetCounter(LevelVO_Player.Counters.CapturedBuildings_All);
+				float val4 = Gameplay.Level.Player(4).GetCounter(LevelVO_Player.Counters.CapturedBuildings_All);
 			
 				view.itemCapturedBuildings.Play(val1, val2, val3, val4, 2.0f);
 			}

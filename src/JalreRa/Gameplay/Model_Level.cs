@@ -572,7 +572,7 @@ namespace MiroLor.JalreRa.Gameplay{
 
             // Survival rate is the fraction of the army expected to arrive. Example: 3 casualties
             // on a projected army of 12 gives 0.75; casualties above army size clamp to 0.
-            float survivalRate = Mathf.Max( 0.0f, 1.0f - (float)route.casualties / (float)home.ProjectedArmySize );
+            float survivalRate = Mathf.Max( 0.0f, 1.0f - (float)route.casualties / home.ProjectedArmySize );
 
             return Attack(route, survivalRate);
         }
@@ -1126,7 +1126,7 @@ namespace MiroLor.JalreRa.Gameplay{
                 }
                 // This adds each building's level divided by the total building count to a base of
                 // 1, so the result is 1 plus a share of the whole map, not a per-player average.
-                player.midBuildingLevel         += (float)building.level / (float)listOfBuildings.Count;
+                player.midBuildingLevel         += (float)building.level / listOfBuildings.Count;
                 player.isUnderAttack            |= building.isUnderAttack;
             }
 
@@ -1283,7 +1283,7 @@ namespace MiroLor.JalreRa.Gameplay{
 
             // Same survival formula as Attack, so the server and clients create armies with
             // identical parameters.
-            float survivalRate = Mathf.Max(0.0f, 1.0f - (float)route.casualties / (float)home.ProjectedArmySize);
+            float survivalRate = Mathf.Max(0.0f, 1.0f - (float)route.casualties / home.ProjectedArmySize);
 
             return ProcessAttack(route, survivalRate);
         }
